@@ -1,0 +1,92 @@
+namespace SOLNERIO.Helper
+{
+    public class Constants
+    {
+        public const string ServiceURi = "https://api.app.example/graphql";
+        public const string version = "24.07.24.7";
+        public const string AppVersion = "v-"+ version;
+        public static string UserUniqueId = "UniqueId";
+        public static string ScanText { get; set; }
+        public const string BrandScreenHelp = "https://www.app.example/Help-SearchBrand";
+        public const string ParentScreenHelp= "https://www.app.example/Help-SearchParent";
+        public const string CategoryScreenHelp= "https://www.app.example/Help-SearchCategory";
+        public const string KeywordScreenHelp= "https://www.app.example/Help-SearchKeyword";
+        public const string OTPScreenHelp = "https://www.app.example/contact/";
+        public const string ValuesScreenHelp = "https://www.app.example/help-valuespacks"; 
+        public const string FavouriteScreenHelp = "https://www.app.example/help-favoritestores";
+        public const string SubscriptionScreenHelp = "https://www.app.example/Help-SubSignup";
+        public const string ScanItemScreenHelp = "https://www.app.example/Help-ScanResult";
+        public const string HistoryScreenHelp = "https://www.app.example/Help-History";
+        public const string KidsweeklylistScreenHelp = "https://www.app.example/Help-Listdetail";
+        public const string DashboardScreenHelp = "https://www.app.example/Help-home";
+        public const string SearchScreenHelp = "https://www.app.example/Help-SearchBestmatch";
+        public const string ListsScreenHelp= "https://www.app.example/Help-Listmenu";
+        public const string PreferredScreenHelp= "https://www.app.example/Help";
+        public const string ProfileScreenHelp = "https://www.app.example/help-account";
+        public const string TermsOfService = "https://www.app.example/terms";
+        public const string PrivacyPolicy = "https://www.app.example/privacy-policy/";
+        public const string Blog = "https://www.app.example/blog";
+        public static string InAppReviewCount = "1";
+        public static string InAppReviewDate = "1/1/1993";
+        public const string TextDoubleDot = "..";
+        public const string TextLibrary = "Library";
+        public const string ExistCode = "202";
+        public const string SuccessCode = "200";
+        public const string EmailRegex = @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$";
+        public const string StringRegex = @"^[a-zA-Z]+$";
+        public const string ListCartPreviewFlag = "CFlag";
+        public const string WelcomeScreenFlag = "WFlag";
+        public const string ListAddPlusFlag = "FFlag";
+        public const string PantryAddPlusPreviewFlag = "PPFlag";
+        public const string PantryCartPreviewFlag = "PCFlag";
+        public const string PantryScanPreviewFlag = "PSFlag";
+        public const string IntegerExpression = @"^-?[0-9][0-9]+$";
+        public const string OTP = "GenerateOTP";
+        public const string DeviceUniqueId = "DeviceId";
+        public const string MobileNumber = "MobileNumber";
+        public const string ProductIdiOSPlatform = "YOUR_IOS_PRODUCT_ID";
+        public const string ProductIdAndroidPlatform = "YOUR_ANDROID_PRODUCT_ID";
+        public const string AccessToken = "AccessToken";
+        public const string PageFlow = "PageFlow";
+        public static int MasterNavigationStackCount;
+        public static int OnBackMasterNavigationStackCount;
+        public const string CurrentTime = "CurrentTime";
+        public const string NextTime = "NextTime";
+        public const string IsLocalDBSet = "IsLocalDBSet";
+        public const string StoreSelected = "StoreSelection";
+        public const string currentpage = "currentpage";
+        public const string SearchScreen = "search_main";
+        public const string ParentDetails = "search_parent";
+        public const string BrandDetails = "search_brand";
+        public const string CategoryDetails = "search_category";
+        public const string KeywordDetails = "search_keyword";
+        public const string History = "history";
+        public const string ScanScreen = "scan";
+        public const string ManualList = "list_manual";
+        public const string ScannerRelated = "list_scanner";
+        public const string IsSubscribed = "IsSubscribed";
+        public const string RePrefranceIsSubscribed = "IsSubscribed";
+        public const string SubscriptionAlertText= "Would you like to upgrade to the Premium $0.99/mo. subscription and take advantage of visible Brand scores, customizable Buy/Don't Buy Lists, Replacement suggestions, and Advanced Search engine?";
+        public const string LastSavedListText = "LastSavedListText";
+        public const string LastListId = "LastListId";
+        public const string LastNote = "LastNote";
+        public const string SubscriptionEndDate = "SubscriptionEndDate";
+        public const string StoreFavouriteList = "FavouriteList";
+        public const string IsPreferredStatusChange = "IsPreferredStatusChange";
+        public const string IsApplicationLaunched = "IsApplicationLaunched";
+        public const string SubExpirationDate = "SubExpirationDate"; 
+        public const string HasPurchasedSub = "HasPurchasedSub";
+        public const string CheckSubStatus = "CheckSubStatus";
+        public const string HasTippedSub = "HasTippedSub";
+        public const string SelectedBrand = "SelectedBrand";
+        public const string DataBaseName = "SelnotoDataBase";
+        public const string UpdateOSandSub = "UpdateOSandSub";
+        public const string EmailAddress = "EmailAddress";
+        public const string CameraPermissionCount = "CameraPermissionCount";
+        public const string CurrentOTP = "currentOTP";
+        public const string LDBFetched = "LDBFetched";
+        public const string InternetErrorMsg = "Please enable your internet connection.";
+        public const string ClientExistUser = "ClientExistUser";
+
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace SOLNERIO.Interfaces
+{
+    public interface ISQLiteDataBase
+    {
+        SQLiteConnection GetSQLitePath();
+    }
+}

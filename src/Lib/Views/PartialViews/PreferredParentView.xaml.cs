@@ -1,0 +1,9 @@
+namespace SOLNERIO.Views.PartialViews;
+
+public partial class PreferredParentView : ContentView
+{
+	public PreferredParentView()
+	{
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,7 @@
+namespace SOLNERIO.Models
+{
+    public class CategoryListModel
+    {
+        public string  Name { get; set; }
+    }
+}

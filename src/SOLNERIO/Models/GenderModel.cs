@@ -1,0 +1,9 @@
+using CommunityToolkit.Maui.Converters;
+
+namespace SOLNERIO.Models
+{
+    public class GenderModel
+    {
+        public string Gender { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+
+namespace SOLNERIO.Views.PartialViews;
+
+public partial class SelectFavouriteStoresPopUp : ContentView
+{
+    public SelectFavouriteStoresPopUp()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace SOLNERIO.Views.PartialViews;
+
+public partial class PantryCartPreview : global::Microsoft.Maui.Controls.ContentView
+{
+    public PantryCartPreview()
+    {
+        InitializeComponent();
+    }
+}
