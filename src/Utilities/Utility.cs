@@ -34,6 +34,8 @@ namespace SOLNERIO.Utilities
             SubCategory = 3,
             CatUid = 4,
         }
+        public enum SetStatus { Cancel, Prefered, Dontprefered }
+        public enum PageFlow { none, Registration, ValuesPack, FavouriteStores, Subscription, Done }
         #endregion
 		
 		

@@ -18,12 +18,10 @@ using Microsoft.Maui.Storage;
 using Newtonsoft.Json;
 using SOLNERIO.Helper;
 using SOLNERIO.Models;
-using SOLNERIO.Models.RequestModels;
 using SOLNERIO.Models.ResponseModels;
 using SOLNERIO.Resources;
 using SOLNERIO.Utilities;
 using SOLNERIO.Views;
-using WebServices;
 
 namespace SOLNERIO.ViewModels
 {

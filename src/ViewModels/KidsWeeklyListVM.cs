@@ -1,15 +1,12 @@
 using System.Collections.ObjectModel;
 using System.Globalization;
-using SOLNERIO.CustomCells;
 using SOLNERIO.Models;
-using SOLNERIO.Models.RequestModels;
 using SOLNERIO.Models.ResponseModels;
 using SOLNERIO.Resources;
 using SOLNERIO.Services;
 using SOLNERIO.Utilities;
 using SOLNERIO.Views;
 using SOLNERIO.Views.PartialViews;
-using Microsoft.Maui.Controls.Internals;
 using Mopups.Services;
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;

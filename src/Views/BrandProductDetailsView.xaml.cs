@@ -3,11 +3,9 @@ using System;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Storage;
 using System.Collections.Generic;
-using SOLNERIO.Model;
 using SOLNERIO.ViewModels;
 using SOLNERIO.Utilities;
 using SOLNERIO.Resources;
-using SOLNERIO.Utilities.Services.AlertServices;
 
 namespace SOLNERIO.Views;
 

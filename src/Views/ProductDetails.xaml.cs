@@ -1,8 +1,5 @@
-using SOLNERIO.Data;
 using SOLNERIO.Helper;
 using SOLNERIO.Models;
-using SOLNERIO.Repositories;
-using static SOLNERIO.Data.ProductsViewModel;
 
 namespace SOLNERIO.Views;
 

@@ -8,7 +8,6 @@ using System;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
-using SOLNERIO.Common;
 using SOLNERIO.Models;
 using SOLNERIO.Models.ResponseModels;
 using SOLNERIO.Utilities;
@@ -38,7 +37,7 @@ namespace SOLNERIO.Services
             var AccessTokkenVal = "Bearer " + Preferences.Get("AccessToken", string.Empty);
             _client.DefaultRequestHeaders.Add("Authorization", AccessTokkenVal);
             //send the request
-            var response = await _client.PostAsync("https://api.scanner.example/graphql", stringContent).ConfigureAwait(false);
+            var response = await _client.PostAsync(Environment.GetEnvironmentVariable("SOLNERIO_API") ?? "https://api.scanner.example/graphql", stringContent).ConfigureAwait(false);
 
             //response if it all worked
             if (response.IsSuccessStatusCode && response != null)
@@ -122,7 +121,7 @@ namespace SOLNERIO.Services
             var AccessTokkenVal= "Bearer "+Preferences.Get("AccessToken", string.Empty);
             _client.DefaultRequestHeaders.Add("Authorization", AccessTokkenVal);          
             //send the request
-            var response = await _client.PostAsync(uri, stringContent).ConfigureAwait(false);           
+            var response = await _client.PostAsync(Environment.GetEnvironmentVariable("SOLNERIO_API") ?? uri, stringContent).ConfigureAwait(false);           
             //response if it all worked
             if (response.IsSuccessStatusCode && response!=null)
             {

@@ -3,19 +3,14 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Extensions.Primitives;
 using Microsoft.Maui.Graphics;
-using Microsoft.Maui.Layouts;
 using SOLNERIO.ViewModels;
 using SQLite;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using Microsoft.Maui.Controls.Shapes;
 using BarcodeScanner.Mobile;
-using SOLNERIO.CustomPageToShowInformation;
 using SOLNERIO.Views;
 using SOLNERIO.Views.PartialViews;
-using SOLNERIO.Database.Interfaces;
-using SOLNERIO.CommonClasses;
-using SOLNERIO.Entities;
 
 namespace SOLNERIO.Views;
 
@@ -586,11 +581,7 @@ public partial class PreferedView : ContentPage
         }
         catch (Exception ex)
         {
-            SharedFunctions.Log(ex.ToString(), "cs-InfoPreferredView");
-            SOLNERIOLogging lg;
-            lg = new SOLNERIOLogging();
-            SharedFunctions.Toast("dummy str save", 0);
-            lg.UploadLogToCloudinary();
+            SOLNERIO.Utilities.Utility.GlobalError(ex, nameof(PreferedView), nameof(TapGestureRecognizer_Tapped));
         }
     }
 

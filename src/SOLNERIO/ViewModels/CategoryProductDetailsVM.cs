@@ -19,7 +19,6 @@ using SOLNERIO.Models.ResponseModels;
 using SOLNERIO.Resources;
 using SOLNERIO.Utilities;
 using SOLNERIO.Views;
-using SOLNERIO.Models.RequestModel;
 namespace SOLNERIO.ViewModels;
 
 public partial class CategoryProductDetailsVM : BaseViewModel

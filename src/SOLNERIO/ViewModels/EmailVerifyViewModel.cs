@@ -622,7 +622,7 @@ namespace SOLNERIO.ViewModels
         {
             get
             {
-                return floatingScannerCommand = new Command(delegate
+                return floatingScannerCommand = new Command(delegate ()
                  {
                      if (IsBusyTask)
                          return;
@@ -646,7 +646,7 @@ namespace SOLNERIO.ViewModels
         {
             get
             {
-                return commandOpenPrivacyPolicy = new Command(delegate
+                return commandOpenPrivacyPolicy = new Command(delegate ()
                  {
                      if (IsBusyTask)
                          return;
@@ -673,7 +673,7 @@ namespace SOLNERIO.ViewModels
         {
             get
             {
-                return commandOpenTermsandConditions = new Command(delegate
+                return commandOpenTermsandConditions = new Command(delegate ()
                 {
                     try
                     {
@@ -700,7 +700,7 @@ namespace SOLNERIO.ViewModels
         {
             get
             {
-                return commandValidateOTP = new Command(async delegate
+                return commandValidateOTP = new Command(async delegate ()
                  {
                      if (IsBusyTask)
                          return;
@@ -726,7 +726,7 @@ namespace SOLNERIO.ViewModels
         {
             get
             {
-                return commandToResendOTP = new Command(async delegate
+                return commandToResendOTP = new Command(async delegate ()
                  {
                      if (IsBusyTask)
                          return;
@@ -751,7 +751,7 @@ namespace SOLNERIO.ViewModels
         {
             get
             {
-                return commandOk = new Command(delegate
+                return commandOk = new Command(delegate ()
                  {
                      if (IsBusyTask)
                          return;
@@ -766,7 +766,7 @@ namespace SOLNERIO.ViewModels
         {
             get
             {
-                return commandOkPop = new Command(delegate
+                return commandOkPop = new Command(delegate ()
                  {
                      if (IsBusyTask)
                          return;
@@ -781,7 +781,7 @@ namespace SOLNERIO.ViewModels
         {
             get
             {
-                return commandContactSelnoto = new Command(delegate
+                return commandContactSelnoto = new Command(delegate ()
                  {
                      if (IsBusyTask)
                          return;
@@ -809,7 +809,7 @@ namespace SOLNERIO.ViewModels
         {
             get
             {
-                return goBackToLogin = new Command(async delegate
+                return goBackToLogin = new Command(async delegate ()
                 {
                     if (IsBusyTask)
                         return;

@@ -24,7 +24,7 @@ namespace SOLNERIO.ViewModels
 
     #endregion
 
-    public class PreferedVM : BaseViewModel
+    public partial class PreferedVM : BaseViewModel
     {
         private bool isSoundWaveStart;
 

@@ -12,7 +12,6 @@ using Plugin.Media;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Text;
-using SOLNERIO.Configurations;
 using SOLNERIO.Helper;
 using SOLNERIO.Models;
 using SOLNERIO.Models.ResponseModels;

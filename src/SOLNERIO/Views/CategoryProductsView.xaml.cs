@@ -4,7 +4,6 @@ using SOLNERIO.ViewModels;
 
 using SOLNERIO.Utilities;
 using SOLNERIO.Resources;
-using SOLNERIO.Models.CartDB;
 using SOLNERIO.Models;
 
 namespace SOLNERIO.Views;

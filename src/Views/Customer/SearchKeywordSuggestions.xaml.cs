@@ -1,5 +1,4 @@
 using SOLNERIO.ViewModels;
-using SOLNERIO.ViewModels.Customer;
 namespace SOLNERIO.Views.PartialViews;
 
 public partial class SearchKeywordSuggestions : ContentView

@@ -1,4 +1,3 @@
-using SOLNERIO.View_Models;
 
 namespace SOLNERIO.Views.PartialViews;
 

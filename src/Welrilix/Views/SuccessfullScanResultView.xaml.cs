@@ -81,9 +81,5 @@ public partial class SuccessfullScanResultView : ContentPage
             Utility.GlobalError(exception);
         }
     }
-    private async void TapGestureRecognizer_Tapped(object sender, TappedEventArgs e)
-    {
-       
-    }
 
 }

@@ -1,7 +1,6 @@
 using System.Text.RegularExpressions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using SOLNERIO.Interface;
 using SOLNERIO.Models;
 using SOLNERIO.Models.ResponseModels;
 using SOLNERIO.Resources;

@@ -12,7 +12,6 @@ using Microsoft.Maui.Networking;
 using SOLNERIO.Models;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Storage;
-using SOLNERIO.Providers;
 using SOLNERIO.Views;
 using System.Windows.Input;
 using SOLNERIO.Models.ResponseModels;

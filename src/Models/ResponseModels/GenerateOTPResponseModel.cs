@@ -1,0 +1,6 @@
+namespace SOLNERIO.Models.ResponseModels
+{
+    public class GenerateOTPResponseModel : UnauthenticatedErrorModel
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace SOLNERIO.Models.ResponseModels
+{
+    public class SuggestionData
+    {
+        public LatestSuggestions LatestSuggestions { get; set; }
+    }
+}

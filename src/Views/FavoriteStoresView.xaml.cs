@@ -1,0 +1,6 @@
+namespace SOLNERIO.Views;
+
+public partial class FavoriteStoresView : ContentPage
+{
+    public FavoriteStoresView() => InitializeComponent();
+}

@@ -1,0 +1,6 @@
+namespace SOLNERIO.Views.PartialViews;
+
+public partial class GoToListOkView : ContentView
+{
+    public GoToListOkView() => InitializeComponent();
+}

@@ -1,0 +1,6 @@
+namespace SOLNERIO.Views;
+
+public partial class ReSubscriptionView : ContentPage
+{
+    public ReSubscriptionView() => InitializeComponent();
+}

@@ -1,0 +1,6 @@
+namespace SOLNERIO.Views;
+
+public partial class RegistrationView : ContentPage
+{
+    public RegistrationView() => InitializeComponent();
+}

@@ -1,0 +1,6 @@
+namespace SOLNERIO.Views;
+
+public partial class SignUpView : ContentPage
+{
+    public SignUpView() => InitializeComponent();
+}

@@ -1,0 +1,6 @@
+namespace SOLNERIO.Views;
+
+public partial class SubscritionView : ContentPage
+{
+    public SubscritionView() => InitializeComponent();
+}
