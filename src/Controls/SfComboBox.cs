@@ -18,6 +18,5 @@ namespace SOLNERIO.Controls
 
         public ICommand SelectionChangedCommand { get => (ICommand)GetValue(SelectionChangedCommandProperty); set => SetValue(SelectionChangedCommandProperty, value); }
         public string DefaultText { get => Title; set => Title = value; }
-        public bool IsEditable { get; set; }
     }
 }

@@ -10,10 +10,8 @@ namespace Maui.Xaml
     [Generator]
     public sealed class XamlGenerator : IIncrementalGenerator
     {
-        const string X = "http://schemas.microsoft.com/winfx/2009/xaml", Maui = "http://schemas.microsoft.com/dotnet/2021/maui",
-            Toolkit = "http://schemas.microsoft.com/dotnet/2022/maui/toolkit";
+        const string X = "http://schemas.microsoft.com/winfx/2009/xaml", Maui = "http://schemas.microsoft.com/dotnet/2021/maui";
         static readonly string[] MauiNs = { "Microsoft.Maui.Controls", "Microsoft.Maui.Controls.Shapes", "Microsoft.Maui" };
-        static readonly string[] ToolkitNs = { "CommunityToolkit.Maui.Views", "CommunityToolkit.Maui.Behaviors", "CommunityToolkit.Maui.Converters", "CommunityToolkit.Maui.Layouts" };
 
         sealed class Named { public string Name, Ns, Type, Modifier; }
         sealed class Page { public string Path, Class; public List<Named> Names; }
@@ -53,7 +51,7 @@ namespace Maui.Xaml
 
         static INamedTypeSymbol Resolve(Compilation comp, string ns, string name)
         {
-            IEnumerable<string> spaces = ns == Maui ? MauiNs : ns == Toolkit ? ToolkitNs
+            IEnumerable<string> spaces = ns == Maui ? MauiNs
                 : ns.StartsWith("clr-namespace:") ? new[] { ns.Substring(14).Split(';')[0].Trim() } : new string[0];
             return spaces.Select(s => comp.GetTypeByMetadataName(s + "." + name)).FirstOrDefault(t => t != null);
         }

@@ -1,8 +1,18 @@
 namespace SOLNERIO.Views;
 
-// A values pack to drag into one of the three places.
+// The values packs are fetched when the page first shows; each is a name to drag into one of the three places.
 public partial class ValuesPackView
 {
+    bool packsRequested;
+
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        if (packsRequested) return;
+        packsRequested = true;
+        _ = vm.ManageValuesPack();
+    }
+
     object LoadValuesPackTemplate()
     {
         var name = ItemRow.Text("Name");

@@ -32,13 +32,9 @@ public static class Extensions
 
 sealed class XamlReader(Assembly asm, string file, List<object> stack, object root)
 {
-    const string X = "http://schemas.microsoft.com/winfx/2009/xaml", Maui = "http://schemas.microsoft.com/dotnet/2021/maui",
-        Toolkit = "http://schemas.microsoft.com/dotnet/2022/maui/toolkit";
+    const string X = "http://schemas.microsoft.com/winfx/2009/xaml", Maui = "http://schemas.microsoft.com/dotnet/2021/maui";
     static readonly string[] MauiNs = { "Microsoft.Maui.Controls", "Microsoft.Maui.Controls.Shapes", "Microsoft.Maui", "Microsoft.Maui.Graphics" };
-    static readonly string[] ToolkitNs = { "CommunityToolkit.Maui.Views", "CommunityToolkit.Maui.Behaviors", "CommunityToolkit.Maui.Converters", "CommunityToolkit.Maui.Layouts" };
     static readonly HashSet<string> Ignorable = new() { "http://schemas.microsoft.com/expression/blend/2008", "http://schemas.openxmlformats.org/markup-compatibility/2006" };
-    // Platform-only properties the stand-in does not model; they are skipped, everything else unknown is an error.
-    static readonly HashSet<string> PlatformOnly = new();
     static readonly Dictionary<string, double> NamedSizes = new()
     { ["Default"] = 14, ["Micro"] = 10, ["Small"] = 14, ["Medium"] = 17, ["Large"] = 22, ["Body"] = 16, ["Header"] = 14, ["Title"] = 24, ["Subtitle"] = 16, ["Caption"] = 12 };
     static readonly Dictionary<string, Type> types = new();
@@ -79,11 +75,10 @@ sealed class XamlReader(Assembly asm, string file, List<object> stack, object ro
         if (ns == X)
             return name switch
             {
-                "String" => typeof(string), "Double" => typeof(double), "Int32" => typeof(int), "Boolean" => typeof(bool),
-                "Object" => typeof(object), "Single" => typeof(float), "Int64" => typeof(long), "TimeSpan" => typeof(TimeSpan),
+                "String" => typeof(string), "Double" => typeof(double), "Int32" => typeof(int), "Boolean" => typeof(bool), "Object" => typeof(object),
                 _ => throw Error(at, $"Unknown x:{name}")
             };
-        var spaces = ns == Maui ? MauiNs : ns == Toolkit ? ToolkitNs
+        var spaces = ns == Maui ? MauiNs
             : ns.StartsWith("clr-namespace:") ? new[] { ns[14..].Split(';')[0].Trim() } : throw Error(at, $"Unknown XML namespace {ns}");
         lock (types)
         {
@@ -123,11 +118,6 @@ sealed class XamlReader(Assembly asm, string file, List<object> stack, object ro
     object Build(XElement e)
     {
         var ln = e.Name.LocalName;
-        if (e.Name.NamespaceName == X && ln is "Null" or "Static" or "Type" or "Reference")
-        {
-            var arg = (string)e.Attribute(ln == "Static" ? "Member" : ln == "Type" ? "TypeName" : "Name");
-            return Extension(ln == "Null" ? "x:Null" : "x:" + ln, new() { (null, arg) }, e);
-        }
         if (ln == "OnPlatform" && e.Name.NamespaceName == Maui) return OnPlatform(e);
         var type = TypeOf(e.Name.NamespaceName, ln, e);
         if (!e.HasElements && e.Value.Trim() is { Length: > 0 } text && ContentProperty(type) == null)
@@ -165,11 +155,10 @@ sealed class XamlReader(Assembly asm, string file, List<object> stack, object ro
                 var n = a.Name.LocalName;
                 if (a.Name.NamespaceName == X)
                 {
-                    if (n == "Name") names[a.Value] = obj;
+                    if (n == "Name") { names[a.Value] = obj; if (obj is Element named) named.StyleId = a.Value; }
                     else if (n is not ("Class" or "Key" or "DataType" or "FieldModifier" or "TypeArguments" or "ClassModifier")) throw Error(a, $"Unknown x:{n}");
                     continue;
                 }
-                if (PlatformOnly.Contains(n)) continue;
                 try
                 {
                     if (obj is ResourceDictionary rd && n == "Source") { Source(rd, a.Value, a); continue; }
@@ -277,7 +266,7 @@ sealed class XamlReader(Assembly asm, string file, List<object> stack, object ro
         var pi = attached ? null : Prop(t, prop);
         var bp = Bindable(owner, prop);
         var type = pi?.PropertyType ?? bp?.ReturnType ?? throw Error(at, $"{t.Name} has no property {(attached ? owner.Name + "." : "")}{prop}");
-        if (value is BindingBase b && !type.IsInstanceOfType(b))
+        if (value is BindingBase b && (bp != null || !type.IsInstanceOfType(b)))
         {
             if (bp == null || obj is not BindableObject bo) throw Error(at, $"{t.Name}.{prop} is not bindable");
             bo.SetBinding(bp, b);
@@ -389,9 +378,8 @@ sealed class XamlReader(Assembly asm, string file, List<object> stack, object ro
         return Extension(name, args, e, at);
     }
 
-    object Extension(string name, List<(string Key, object Value)> args, XElement e, XObject at = null)
+    object Extension(string name, List<(string Key, object Value)> args, XElement e, XObject at)
     {
-        at ??= e;
         object Arg(params string[] keys) => args.FirstOrDefault(a => keys.Contains(a.Key)).Value;
         string First() => (string)(Arg(null) ?? args.FirstOrDefault().Value);
         switch (name)
@@ -424,7 +412,6 @@ sealed class XamlReader(Assembly asm, string file, List<object> stack, object ro
                     mode != null ? Enum.Parse<RelativeBindingSourceMode>(mode) : typeof(Element).IsAssignableFrom(at2) ? RelativeBindingSourceMode.FindAncestor : RelativeBindingSourceMode.FindAncestorBindingContext,
                     at2, Arg("AncestorLevel") is string lv ? int.Parse(lv) : 1);
             case "OnPlatform": return Arg("Android", "Default");
-            case "AppThemeBinding": return Arg("Light", "Default");
             default: throw Error(at, $"Unknown markup extension {name}");
         }
     }
