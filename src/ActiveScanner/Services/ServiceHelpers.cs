@@ -33,11 +33,11 @@ namespace SOLNERIO.Services
         {
             //create the request
             HttpContent stringContent = new StringContent(JsonConvert.SerializeObject(new { query = query }), Encoding.UTF8, "application/json");
-            _client.DefaultRequestHeaders.Clear();
             var AccessTokkenVal = "Bearer " + Preferences.Get("AccessToken", string.Empty);
-            _client.DefaultRequestHeaders.Add("Authorization", AccessTokkenVal);
+            var request = new HttpRequestMessage(HttpMethod.Post, Environment.GetEnvironmentVariable("SOLNERIO_API") ?? "https://api.scanner.example/graphql") { Content = stringContent };
+            request.Headers.Add("Authorization", AccessTokkenVal);
             //send the request
-            var response = await _client.PostAsync(Environment.GetEnvironmentVariable("SOLNERIO_API") ?? "https://api.scanner.example/graphql", stringContent).ConfigureAwait(false);
+            var response = await _client.SendAsync(request).ConfigureAwait(false);
 
             //response if it all worked
             if (response.IsSuccessStatusCode && response != null)
@@ -117,11 +117,11 @@ namespace SOLNERIO.Services
         {
             //create the request
             HttpContent stringContent = new StringContent(JsonConvert.SerializeObject(new { query = query }), Encoding.UTF8, "application/json");
-            _client.DefaultRequestHeaders.Clear();
             var AccessTokkenVal= "Bearer "+Preferences.Get("AccessToken", string.Empty);
-            _client.DefaultRequestHeaders.Add("Authorization", AccessTokkenVal);          
+            var request = new HttpRequestMessage(HttpMethod.Post, Environment.GetEnvironmentVariable("SOLNERIO_API") ?? uri) { Content = stringContent };
+            request.Headers.Add("Authorization", AccessTokkenVal);          
             //send the request
-            var response = await _client.PostAsync(Environment.GetEnvironmentVariable("SOLNERIO_API") ?? uri, stringContent).ConfigureAwait(false);           
+            var response = await _client.SendAsync(request).ConfigureAwait(false);           
             //response if it all worked
             if (response.IsSuccessStatusCode && response!=null)
             {
