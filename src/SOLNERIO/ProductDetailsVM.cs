@@ -883,7 +883,7 @@ namespace SOLNERIO.ViewModels
 
 
                 Parent = Productname;
-                ParentId = PrimaryId;
+                ParentId = ParentIdd;
                 switch (Prefereed)
                 {
                     case "1":
@@ -1154,7 +1154,7 @@ namespace SOLNERIO.ViewModels
                                 }));
 
 
-                                await ManageSuggestions(ParentId, Flag.ToString(), currentpagesize, 20).ConfigureAwait(true);
+                                await ManageSuggestions(ParentId, Flag.ToString(), currentpagesize = 1, 20).ConfigureAwait(true);
 
                                 Preferences.Set("IsPreferredStatusChange", true);
                             }
@@ -1231,7 +1231,7 @@ namespace SOLNERIO.ViewModels
                                     ItemsSourcesBinder.Clear();
                                     ItemsSourcesBinderCopy.Clear();
                                 }));
-                                await ManageSuggestions(ParentId, Flag.ToString(), currentpagesize, 20).ConfigureAwait(true);
+                                await ManageSuggestions(ParentId, Flag.ToString(), currentpagesize = 1, 20).ConfigureAwait(true);
 
                                 Preferences.Set("IsPreferredStatusChange", true);
 
@@ -1921,7 +1921,7 @@ namespace SOLNERIO.ViewModels
                                     }
                                 }
 
-                                AscendingSort();
+                                ItemsSourcesBinder = new ObservableCollection<ProductSuggestionsModel>(ItemsSourcesBinder.OrderBy(x => Convert.ToDecimal(x.Score)));
 
                                 var zeroScoredProducts = ItemsSourcesBinder.Where(x => x.Score == "0").ToList();
                                 if (zeroScoredProducts.Count > 0)
@@ -1947,7 +1947,7 @@ namespace SOLNERIO.ViewModels
                                     }
                                 }
 
-                                DescendingSort();
+                                ItemsSourcesBinder = new ObservableCollection<ProductSuggestionsModel>(ItemsSourcesBinder.OrderByDescending(x => Convert.ToDecimal(x.Score)));
 
                                 var zeroScoredProducts = ItemsSourcesBinder.Where(x => x.Score == "0").ToList();
                                 if (zeroScoredProducts.Count > 0)

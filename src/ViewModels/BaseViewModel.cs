@@ -284,6 +284,20 @@ namespace SOLNERIO.ViewModels
             return Task.CompletedTask;
         }
 
+        // The app-start check (Utility.CheckSubscriptionFromAdmin): the backend's end date (New York time) is kept, then checked as above.
+        public async Task CheckSubscriptionFromAdmin()
+        {
+            try
+            {
+                var status = (await amd.GetSubscriptionFromAdmin<SubscriptionAvailFromAdmin>(Utility.GetSubscriptionFromAdmin(Q(Latitude), Q(Longitude))).ConfigureAwait(false))?.Data?.FreeSubscriptionStatus;
+                if (status?.Code == 200 && DateTime.TryParse(status.Details?.EndDatetime, out var end))
+                    Preferences.Set("SubExpirationDate", TimeZoneInfo.ConvertTimeToUtc(end, TimeZoneInfo.FindSystemTimeZoneById("America/New_York")).ToString(DateFormat));
+                else if (status?.Code == 204) Preferences.Set("SubExpirationDate", string.Empty);
+                await CheckSubscriptionIsValidOrnot();
+            }
+            catch (Exception ex) { Utility.GlobalError(ex, PageName, nameof(CheckSubscriptionFromAdmin)); }
+        }
+
         public Command CommandBuySubscription => new Command(async () =>
         {
             if (IsBusyTask) return;

@@ -353,7 +353,7 @@ namespace SOLNERIO.ViewModels
                                 else
                                 {
                                     IsAlertOk = true;
-                                    DisplayAlertOkMessage = _response.Errors[0].Message;
+                                    DisplayAlertOkMessage = _response.Data.SaveDefaultStore.Comment;
                                 }
                             }
                         }
@@ -407,7 +407,7 @@ namespace SOLNERIO.ViewModels
                     {
                         if (_response.Data != null)
                         {
-                            if (_response.Data.GetListItems != null && _response.Data.GetListItems.Code == 200)
+                            if (_response.Data.GetListItems != null && _response.Data.GetListItems.Code is 200 or 204)
                             {
                                 
                                 string notes = _response.Data.GetListItems.Note;
@@ -525,6 +525,7 @@ namespace SOLNERIO.ViewModels
                                                         }
 
 
+                                                        kidsWeeklyData.RemoveAssignedProduct = RemoveAssignedProduct;
                                                         kidsWeeklyData.CommandActive = CommandActiveInActive;
                                                         kidsWeeklyData.CommandReplace = CommandReplace;
                                                         DetailSavedDataListMaster.Add(kidsWeeklyData);
@@ -705,7 +706,7 @@ namespace SOLNERIO.ViewModels
                         if (Utility.RefereshTokkenhit == true)
                         {
                             await CheckedItems(item_Id);
-                            Utility.RefereshTokkenhit = true;
+                            Utility.RefereshTokkenhit = false;
                         }
                         else
                         {

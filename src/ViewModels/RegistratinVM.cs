@@ -81,7 +81,7 @@ namespace SOLNERIO.ViewModels
                         }
                         else
                         {
-                            ZipErrorCode = AppResource.InvalidMobileFormat;
+                            ZipErrorCode = AppResource.InvalidZipCode;
                             IsZipErrorVisible = true;
                             ErrorColor = AppResource.ErrorColorCode;
                         }
@@ -538,7 +538,7 @@ namespace SOLNERIO.ViewModels
 
                     try
                     {
-                        if (IsZipErrorVisible == false || ZipCode.Length == 0)
+                        if (ValidateUserInput() && IsZipErrorVisible == false)
                         {
                             await RegisterUser();
                         }

@@ -9,5 +9,6 @@ public partial class SaveListView : ContentPage
     {
         base.OnAppearing();
         vm.GetData();
+        vm.AddPlusPreviewPopUp();
     }
 }

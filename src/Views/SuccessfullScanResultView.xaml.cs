@@ -170,6 +170,7 @@ public partial class SuccessfullScanResultView : ContentPage
 
         var backImage = new Image
         {
+            StyleId = "Back",
             Source = ImageSource.FromFile("GoBackArrow"),
             HeightRequest = 40,
             HorizontalOptions = LayoutOptions.StartAndExpand
@@ -180,6 +181,7 @@ public partial class SuccessfullScanResultView : ContentPage
 
         var storeSelector = new StackLayout
         {
+            StyleId = "Store",
             Spacing = 6,
             Orientation = StackOrientation.Horizontal,
             Margin = new Thickness(0, 0),
@@ -320,12 +322,12 @@ public partial class SuccessfullScanResultView : ContentPage
         };
         Grid.SetRow(preferredChoices, 2);
 
-        var checkImage = new Image { HeightRequest = 35 };
+        var checkImage = new Image { HeightRequest = 35, StyleId = "Prefer" };
         checkImage.SetBinding(Image.SourceProperty, "CheckImageSource");
         AddCommandTap(checkImage, "CMDCheckedClick");
         preferredChoices.Children.Add(checkImage);
 
-        var dontCheckImage = new Image { HeightRequest = 29 };
+        var dontCheckImage = new Image { HeightRequest = 29, StyleId = "DontPrefer" };
         dontCheckImage.SetBinding(Image.SourceProperty, "DontCheckImageSource");
         AddCommandTap(dontCheckImage, "CMDDontPrefered");
         preferredChoices.Children.Add(dontCheckImage);
@@ -407,6 +409,7 @@ public partial class SuccessfullScanResultView : ContentPage
 
         var vScoreLock = new StackLayout
         {
+            StyleId = "Lock",
             Margin = new Thickness(0),
             Padding = new Thickness(0),
             VerticalOptions = LayoutOptions.StartAndExpand
@@ -586,6 +589,14 @@ public partial class SuccessfullScanResultView : ContentPage
         Grid.SetColumn(sectionValue, 2);
         sectionValue.SetBinding(Label.TextProperty, "Section");
         detailsGrid.Children.Add(sectionValue);
+
+        detailsGrid.RowDefinitions.Add(new RowDefinition(GridLength.Auto));
+        detailsGrid.Children.Add(CaptionLabel("product", 4));
+        var productValue = new Label { Style = StaticStyle("ProductDataLabel"), FontSize = 16 };
+        Grid.SetRow(productValue, 4);
+        Grid.SetColumn(productValue, 2);
+        productValue.SetBinding(Label.TextProperty, "Product");
+        detailsGrid.Children.Add(productValue);
 
         productGrid.Children.Add(detailsGrid);
 
@@ -827,6 +838,7 @@ public partial class SuccessfullScanResultView : ContentPage
 
         var speechImage = new Image
         {
+            StyleId = "Voice",
             Source = ImageSource.FromFile("speechtotext"),
             Margin = new Thickness(5, 0, 10, 0),
             HorizontalOptions = LayoutOptions.StartAndExpand,

@@ -27,7 +27,7 @@ public static partial class Resolvers
         ["createPreference"] = (C, CreatePreference), ["preferences"] = (C, PreferenceList),
         ["removePreferenceItem"] = (C, c => RemovePreferences(c, p => p.Id == c.Int("primary_id"))),
         ["removePreferredItem"] = (C, c => RemovePreferences(c, p => p.ParentId == c.Int("parent_id"))),
-        ["createListing"] = (C, CreateList), ["customerList"] = (C, Lists), ["editCustomerList"] = (C, RenameList), ["removeList"] = (C, RemoveList),
+        ["createListing"] = (C, CreateList), ["customerList"] = (OC, Lists), ["editCustomerList"] = (C, RenameList), ["removeList"] = (C, RemoveList),
         ["getListItems"] = (C, ListItems), ["saveListItems"] = (C, SaveListItem), ["removeListItems"] = (C, RemoveListItem),
         ["replaceListItem"] = (C, ReplaceListItem), ["saveListMark"] = (C, MarkListItem), ["addNotes"] = (C, SaveNote),
         ["activeTrailSubscription"] = (C, FreeTrial), ["savePurchase"] = (C, SavePurchase), ["freeSubscriptionStatus"] = (C, SubscriptionStatus),

@@ -17,6 +17,8 @@ public static partial class Resolvers
     static object MissingProduct(Ctx c)
     {
         if (c.Str("upc").Length == 0) return Status(400, "The UPC is required.");
+        if (c.Str("image").Length == 0) return Status(400, "Please take a photo of the product.");
+        if (c.S.BrandById(c.Int("brand_id")) == null) return Status(400, "Please pick the product's brand.");
         c.S.Record("missingProducts", c.C, c.A);
         return Status(200, "Thank you, the product has been reported.");
     }
@@ -70,7 +72,8 @@ public static partial class Resolvers
             code = 200, comment = "Success", details = new
             {
                 profiledata1 = Encrypt(cu.Email), profiledata2 = cu.EncMobile, zip_code = cu.Zip, gender = cu.Gender, birth_year = cu.BirthYear,
-                value_packs = cu.ValuePacks.Select(id => new { values_pack_id = id, values_pack_name = d.ValuesPacks.First(v => v.Id == id).Name }),
+                // always three entries, as the real backend sends (an empty one has id 0)
+                value_packs = cu.ValuePacks.Concat([0, 0, 0]).Take(3).Select(id => new { values_pack_id = id, values_pack_name = d.ValuesPacks.FirstOrDefault(v => v.Id == id)?.Name ?? "" }),
                 favourite_store = cu.Stores.Select((id, n) => new { banner_id = id, banner_name = d.Stores.First(x => x.BannerId == id).Name, sequence = (n + 1).ToString() }),
             },
         };
@@ -154,11 +157,11 @@ public static partial class Resolvers
         return new { code = 200, comment = "List created.", primary_id = NewList(c, name).Id, name };
     }
 
-    static object Lists(Ctx c) => new
+    static object Lists(Ctx c)
     {
-        code = c.C.Lists.Count > 0 ? 200 : 204, comment = c.C.Lists.Count > 0 ? "Success" : "No lists yet.",
-        details = c.C.Lists.Select(l => new { name = l.Name, list_id = l.Id, status = 1 }),
-    };
+        var ls = c.C?.Lists ?? []; // no one signed in: no lists
+        return new { code = ls.Count > 0 ? 200 : 204, comment = ls.Count > 0 ? "Success" : "No lists yet.", details = ls.Select(l => new { name = l.Name, list_id = l.Id, status = 1 }) };
+    }
 
     static object RenameList(Ctx c)
     {
@@ -177,7 +180,7 @@ public static partial class Resolvers
         var l = FindList(c, c.Int("list_id"));
         return new
         {
-            code = l == null ? 204 : 200, comment = l == null ? "List not found." : "Success", note = l?.Note ?? "",
+            code = l?.Items.Count > 0 ? 200 : 204, comment = l == null ? "List not found." : l.Items.Count > 0 ? "Success" : "No items in this list.", note = l?.Note ?? "",
             details = (l?.Items ?? []).Select(i => new { item_id = i.Id, keyword = i.Keyword, brand = i.Brand, category_name = i.Category, mark = i.Mark, score = i.Score }),
         };
     }
@@ -194,7 +197,7 @@ public static partial class Resolvers
         return new ListItem { Id = id, Mark = mark, Brand = c.Str("brand"), Parent = c.Str("parent"), Keyword = c.Str("keyword"), Upc = c.Str("upc"), Category = category, Score = score };
     }
 
-    static bool SameItem(ListItem a, ListItem b) => Same(a.Brand, b.Brand) && Same(a.Parent, b.Parent) && Same(a.Keyword, b.Keyword) && Same(a.Upc, b.Upc);
+    static bool SameItem(ListItem a, ListItem b) => Same(a.Brand, b.Brand) && Same(a.Parent, b.Parent) && Same(a.Keyword, b.Keyword) && Same(a.Category, b.Category) && Same(a.Upc, b.Upc);
 
     // list_id > 0 adds to that list (201); otherwise makes the list list_name and adds to it (200).
     static object SaveListItem(Ctx c)

@@ -147,7 +147,8 @@ namespace SOLNERIO.Phone
             Entry en => string.IsNullOrEmpty(en.Text) ? (en.Placeholder == null ? null : "[" + en.Placeholder + "]") : en.Text,
             Editor ed => ed.Text,
             CheckBox c => c.IsChecked ? "[x]" : "[ ]",
-            Picker p => p.SelectedItem?.ToString() ?? "[" + p.Title + "]",
+            Image i when i.Source != null && !i.Source.IsEmpty => "(" + i.Source + ")",
+            Picker p => p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : p.SelectedItem?.ToString() ?? "[" + p.Title + "]",
             _ => null,
         };
 

@@ -1790,7 +1790,7 @@ namespace SOLNERIO.ViewModels
                                     ItemsSourcesBinderCopy.Clear();
                                 });
 
-                                await ManageSuggestions(ProductId, Flag.ToString(), currentpagesize, 20).ConfigureAwait(true);
+                                await ManageSuggestions(ProductId, Flag.ToString(), currentpagesize = 1, 20).ConfigureAwait(true);
                                 IsSelectFavouriteStores = false;
                                 switch (SelectedStores)
                                 {

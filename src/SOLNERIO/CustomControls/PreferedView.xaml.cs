@@ -171,6 +171,7 @@ public partial class PreferedView : ContentPage
         // Search box
         SearchBox = new Entry
         {
+            StyleId = "SearchBox",
             Placeholder = "Search Companies",
             TextColor = Colors.Black,
             FontSize = 18,

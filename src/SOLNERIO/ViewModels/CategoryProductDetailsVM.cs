@@ -1813,7 +1813,7 @@ public partial class CategoryProductDetailsVM : BaseViewModel
                                      {
                                          Constants.MasterNavigationStackCount = Constants.MasterNavigationStackCount + 1;
                                          Constants.OnBackMasterNavigationStackCount = 0;
-                                         KeywordProductDetailsView? keywordProductDetailsView = new KeywordProductDetailsView(model.CategoryName, model.Categoryid, model.Category, model.Categoryid.ToString());
+                                         KeywordProductDetailsView? keywordProductDetailsView = new KeywordProductDetailsView(model.CategoryName, model.Categoryid, model.Category, CategoryId.ToString());
                                          await PushAsync(keywordProductDetailsView);
                                      }
                                      break;

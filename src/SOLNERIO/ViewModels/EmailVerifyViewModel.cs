@@ -143,7 +143,7 @@ namespace SOLNERIO.ViewModels
             {
                 oneTimePassword = value;
                 base.OnPropertyChanged(nameof(OneTimePassword));
-                if (OneTimePassword.Length == 3 && !string.IsNullOrEmpty(OneTimePassword))
+                if (OneTimePassword.Length == 4 && !string.IsNullOrEmpty(OneTimePassword))
                 {
                     OTPErrorText = string.Empty;
                     OTPErrorVisible = false;
@@ -331,7 +331,7 @@ namespace SOLNERIO.ViewModels
             if (!string.IsNullOrEmpty(OneTimePassword1) &&
                     !string.IsNullOrEmpty(OneTimePassword2) &&
                     !string.IsNullOrEmpty(OneTimePassword3) &&
-                    !string.IsNullOrEmpty(OneTimePassword))
+                    !string.IsNullOrEmpty(OneTimePassword4))
             {
                 OTPErrorText = string.Empty;
                 OTPErrorVisible = false;
@@ -578,7 +578,7 @@ namespace SOLNERIO.ViewModels
             }
             return isvalidate;
         }
-        public static int Count { get; set; }
+        public int Count { get; set; }
         public bool TimerMethod()
         {
             bool isvalidate = false;

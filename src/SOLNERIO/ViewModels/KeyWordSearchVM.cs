@@ -411,7 +411,7 @@ namespace SOLNERIO.ViewModels
         public bool IsSortedCompany
         {
             get { return isSortedCompany; }
-            set { isSortedCompany = value; OnPropertyChanged("isSortedCompany"); }
+            set { isSortedCompany = value; OnPropertyChanged("IsSortedCompany"); }
         }
 
         public int DataFLag { get; set; }
@@ -2391,7 +2391,7 @@ namespace SOLNERIO.ViewModels
                                     }
                                     else
                                     {
-                                        isAlertOk = true;
+                                        IsAlertOk = true;
                                         DisplayAlertOkMessage = Searchdata.Data.SearchTopProducts.Comment;
                                     }
                                 }
@@ -2580,7 +2580,7 @@ namespace SOLNERIO.ViewModels
                                     {
                                         IsCatSuggestionsVisible = true;
                                         IsCategorySuggestionVisible = false;
-                                        isAlertOk = true;
+                                        IsAlertOk = true;
                                         DisplayAlertOkMessage = Searchdata.Data.SearchByCompany.Comment;
                                     }
                                 }

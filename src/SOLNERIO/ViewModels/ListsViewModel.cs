@@ -1002,13 +1002,13 @@ namespace SOLNERIO.ViewModels
                         IsBusyTask = true;
                         switch (Flag)
                         {
-                            case 1:
+                            default:
                                 IsAlertOk = false;
                                 DisplayAlertOkMessage = string.Empty;
                                 break;
 
                             case 2:
-                                IsAlertOkPop = false;
+                                IsAlertOk = IsAlertOkPop = false;
                                 DisplayAlertOkMessage = string.Empty;
                                 break;
                         }

@@ -459,7 +459,7 @@ namespace SOLNERIO.ViewModels
 
                             if (easternTime.ToString() != "12/31/1969 7:00:00\u202FPM")
                             {
-                                Preferences.Set("SubExpirationDate", easternTime);
+                                Preferences.Set("SubExpirationDate", easternTime.ToString("yyyy-MM-dd HH:mm:ss"));
                             }
                             Preferences.Set("HasPurchasedSub", true);
                             Preferences.Set("IsSubscribed", true);

@@ -70,7 +70,7 @@ namespace SOLNERIO.ViewModels
         #region LocalVariables
         bool isVoiceToSearchPopup, popproductmissing;
         string listName;
-        static string encBase64Image;
+        string encBase64Image;
         SuccessfulScanResultModel successfulScanResultModel;
         public bool IsVoiceToSearchPopup
         {
@@ -87,7 +87,7 @@ namespace SOLNERIO.ViewModels
             set
             {
                 popproductmissing = value;
-                OnPropertyChanged("popproductmissing");
+                OnPropertyChanged(nameof(Popproductmissing));
             }
         }
         public string ListName
@@ -777,7 +777,7 @@ namespace SOLNERIO.ViewModels
                     {
                         Dispose();
                         IsLoader = true;
-                        SuccessfulScanResponseModel getres = await amd.ScanQuery<SuccessfulScanResponseModel>(Utility.SuccessfulScanQuery(skucodes,"\""+Longitude.ToString()+"\"","\""+Latitude.ToString()+"\"")).ConfigureAwait(false);
+                        SuccessfulScanResponseModel getres = await amd.ScanQuery<SuccessfulScanResponseModel>(Utility.SuccessfulScanQuery(skucodes,"\""+Latitude.ToString()+"\"","\""+Longitude.ToString()+"\"")).ConfigureAwait(false);
 
 
                         if (getres != null)
@@ -1260,7 +1260,7 @@ namespace SOLNERIO.ViewModels
                                         DontCheckImageSource = AppResource.WrongIcon;
                                         FrameBorderColor = AppResource.WhiteColor;
                                         ParentTextColor = "#ffffff";
-                                        if (VpScore == "0")
+                                        if (VpScore == AppResource.NotAvailable)
                                         {
                                             VpScore = AppResource.NotAvailable;
                                             TextColor = AppResource.NotAvailableColour;
@@ -1461,11 +1461,6 @@ namespace SOLNERIO.ViewModels
                                     IsAlertOk = true;
                                     IsWrongItem = false;
                                     await ClosePopUp().ConfigureAwait(true);
-                                    IsAlertOk = false;
-                                    MainThread.BeginInvokeOnMainThread(() =>
-                                    {
-                                        Application.Current.MainPage = new NavigationPage(new DashboatdScannerView());
-                                    });
                                 }
                                 else
                                 {
@@ -1640,7 +1635,7 @@ namespace SOLNERIO.ViewModels
                     if (getresult != null)
                     {
                         Utility.HideKeyboard();
-                        if (getresult.Data is not null && getresult.Errors.Count == 0)
+                        if (getresult.Data is not null && (getresult.Errors?.Count ?? 0) == 0)
                         {
                             if (getresult.Data.SaveListItems != null)
                             {

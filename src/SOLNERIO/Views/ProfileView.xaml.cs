@@ -110,6 +110,7 @@ public partial class ProfileView : ContentPage
 
         var helpImage = new Image
         {
+            StyleId = "Help",
             Source = ImageSource.FromFile("Help.png"),
             HorizontalOptions = LayoutOptions.StartAndExpand,
             VerticalOptions = LayoutOptions.StartAndExpand,

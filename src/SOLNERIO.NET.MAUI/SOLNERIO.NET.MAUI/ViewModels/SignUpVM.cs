@@ -393,7 +393,7 @@ namespace SOLNERIO.ViewModels
                             MobileErrorVisible = false;
                             ErrorColor = "#01093a";
                         }
-                        else
+                        else if (!IsEmailErrorVisible)
                         {
                             MobileErrorText = AppResource.InputMobile;
                             MobileErrorVisible = true;

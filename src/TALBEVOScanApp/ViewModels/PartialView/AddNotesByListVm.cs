@@ -94,11 +94,9 @@ public class AddNotesByListVm : BaseViewModel
         get => commandNotesClose = new Command(async () =>
         {
             if (IsBusyTask) { return; }
-            IsBusyTask = true;
             try
             {
                 await SaveListNotes().ConfigureAwait(false);
-                await Mopups.Services.MopupService.Instance.PopAsync(true);
             }
             catch (Exception ex)
             {

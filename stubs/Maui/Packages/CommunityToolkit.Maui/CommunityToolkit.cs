@@ -115,5 +115,12 @@ namespace CommunityToolkit.Maui.Media
 
 // Namespaces the app names in `using`s but takes nothing from.
 namespace CommunityToolkit.Maui.Views { internal static class NamespaceMarker { } }
-namespace CommunityToolkit.Maui.Converters { internal static class NamespaceMarker { } }
+namespace CommunityToolkit.Maui.Converters
+{
+    public class InvertedBoolConverter : Microsoft.Maui.Controls.IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) => value is not true;
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) => value is not true;
+    }
+}
 namespace CommunityToolkit.Maui.Platform { internal static class NamespaceMarker { } }

@@ -20,7 +20,7 @@ public class DetailKeyword
     public int Primary_id { get; set; }
     public int Countofproduct { get; set; }
     public string Category { get; set; }
-    public int CategoryId { get; set; }
+    [Newtonsoft.Json.JsonProperty("category_id")] public int CategoryId { get; set; }
 }
 
 public class SearchByArguementKeyword

@@ -495,7 +495,7 @@ namespace SOLNERIO.ViewModels
                                 else
                                 {
                                     DataFetchFlag = true;
-                                    isAlertOk = true;
+                                    IsAlertOk = true;
                                     DisplayAlertOkMessage = response.Data.StoreList.Comment;
                                 }
                             }
@@ -562,7 +562,7 @@ namespace SOLNERIO.ViewModels
                                 else
                                 {
                                     DataFetchFlag = true;
-                                    isAlertOk = true;
+                                    IsAlertOk = true;
                                     DisplayAlertOkMessage = response.Data.SaveFavouriteStore.Comment;
                                 }
                             }
