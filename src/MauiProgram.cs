@@ -77,6 +77,7 @@ namespace SOLNERIO
 
             builder.Services.AddTransient<KeywordSearchView>();
             builder.Services.AddSingleton<ISpeechToText, SpeechToTextImplementation>();
+            Utilities.Utility.CheckSubscriptionFromAdmin = () => _ = new ViewModels.BaseViewModel().CheckSubscriptionFromAdmin();
             return builder.Build();
         }
 

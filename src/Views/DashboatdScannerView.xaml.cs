@@ -14,7 +14,6 @@ public partial class DashboatdScannerView : ContentPage
     public DashboatdScannerView()
     {
         InitializeComponent();
-        Utilities.Utility.CheckSubscriptionFromAdmin ??= () => _ = new ViewModels.BaseViewModel().CheckSubscriptionFromAdmin();
     }
 
     // Opened to replace the list item itemId: the scanner opens at once, and what it scans replaces that item.
