@@ -1,6 +1,7 @@
 using Microsoft.Maui;
 using Microsoft.Maui.Storage;
 using Mopups.Services;
+using SOLNERIO.Api;
 using SOLNERIO.Phone;
 using Xunit;
 
@@ -37,5 +38,23 @@ namespace SOLNERIO.Tests
         }
 
         protected string Screen => Host.Screen();
+
+        /// <summary>A customer who finished sign-up earlier: known to the backend, its token kept on the phone.</summary>
+        protected Customer SignedIn(string email)
+        {
+            var store = Fixture.Api.Store;
+            var c = new Customer { Email = email };
+            lock (store)
+            {
+                c.Id = store.NextId();
+                store.Customers[email] = c;
+                store.Tokens["token-" + email] = new TokenRec(email, store.Now.AddHours(1));
+            }
+            Preferences.Set("AccessToken", "token-" + email);
+            Preferences.Set("PageFlow", 5);
+            Preferences.Set("WFlag", true);
+            Preferences.Set("ClientExistUser", true);
+            return c;
+        }
     }
 }

@@ -20,16 +20,7 @@ namespace SOLNERIO.Tests
         // A registered customer signed in on this device; the list tips already seen unless tips is set.
         Customer SignIn(string email, bool tips = false)
         {
-            var c = new Customer { Email = email };
-            lock (Store)
-            {
-                c.Id = Store.NextId();
-                Store.Customers[email] = c;
-                Store.Tokens["token-" + email] = new TokenRec(email, Store.Now.AddHours(1));
-            }
-            Preferences.Set("AccessToken", "token-" + email);
-            Preferences.Set("PageFlow", 5);
-            Preferences.Set("WFlag", true);
+            var c = SignedIn(email);
             Preferences.Set("FFlag", !tips);
             Preferences.Set("CFlag", !tips);
             return c;

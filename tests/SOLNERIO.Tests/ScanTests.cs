@@ -19,18 +19,8 @@ namespace SOLNERIO.Tests
         Customer SignIn(string email, bool subscribed = true)
         {
             var s = Fixture.Api.Store;
-            var c = new Customer { Email = email };
-            lock (s)
-            {
-                c.Id = s.NextId();
-                if (subscribed) (c.TrialUsed, c.SubStart, c.SubEnd, c.ProductId) = (true, s.Now, s.Now.AddDays(30), "free_trial");
-                s.Customers[email] = c;
-                s.Tokens["token-" + email] = new TokenRec(email, s.Now.AddHours(1));
-            }
-            Preferences.Set("AccessToken", "token-" + email);
-            Preferences.Set("PageFlow", 5);
-            Preferences.Set("WFlag", true);
-            Preferences.Set("ClientExistUser", true);
+            var c = SignedIn(email);
+            if (subscribed) lock (s) (c.TrialUsed, c.SubStart, c.SubEnd, c.ProductId) = (true, s.Now, s.Now.AddDays(30), "free_trial");
             Preferences.Set("IsSubscribed", subscribed);
             return c;
         }

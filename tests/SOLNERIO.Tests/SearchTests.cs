@@ -19,12 +19,7 @@ namespace SOLNERIO.Tests
         {
             Launch();
             Do("tap Profile");
-            var c = new Customer { Email = email };
-            lock (Api) { c.Id = Api.NextId(); Api.Customers[email] = c; Api.Tokens["t-" + email] = new TokenRec(email, Api.Now.AddHours(1)); }
-            Preferences.Set("AccessToken", "t-" + email);
-            Preferences.Set("PageFlow", 5);
-            Preferences.Set("WFlag", true);
-            Preferences.Set("ClientExistUser", true);
+            var c = SignedIn(email);
             Launch();
             return c;
         }
