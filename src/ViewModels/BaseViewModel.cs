@@ -221,15 +221,7 @@ namespace SOLNERIO.ViewModels
             try
             {
                 var flow = isSubscribed ? PageFlow.MyProfile : (PageFlow)Preferences.Get("PageFlow", 0);
-                Page next = flow switch
-                {
-                    PageFlow.Registration => new RegistrationView(),
-                    PageFlow.ValuesPack => new ValuesPackView(),
-                    PageFlow.FavouriteStores => new FavoriteStoresView(),
-                    PageFlow.Subscription => new SubscritionView(),
-                    _ => null,
-                };
-                if (next != null) await PushAsync(next);
+                if (flow is >= PageFlow.Registration and <= PageFlow.Subscription) Utility.ManageFlowData();
                 else
                 {
                     Utility.FreshInstallApplication = true;
