@@ -2141,7 +2141,7 @@ namespace SOLNERIO.ViewModels
                         case 1:
                             IsSorteddata = 2;
                             SortText = AppResource.DefaultText;
-                            StoreItemSource = OriginalStoreItemSource;
+                            ItemsSourcesBinder = ItemsSourcesBinderCopy;
                             break;
                         case 2:
                             IsSorteddata = 0;

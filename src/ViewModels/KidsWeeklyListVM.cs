@@ -1224,6 +1224,7 @@ namespace SOLNERIO.ViewModels
                                 AllNormalCircle = AppResource.NormalCircle;
                                 SelectNormalCircle = AppResource.NormalCircle;
                                 SelectedStoress = AppResource.SelectOneStore;
+                                SelectedStores = "FavoriteStore";
 
                                 break;
                             case "All Stores":
@@ -1231,6 +1232,7 @@ namespace SOLNERIO.ViewModels
                                 AllNormalCircle = AppResource.GreenCheckIcon;
                                 SelectNormalCircle = AppResource.NormalCircle;
                                 SelectedStoress = AppResource.SelectOneStore;
+                                SelectedStores = "UseAllStore";
                                 break;
                             default:
                                 FavNormalCircle = AppResource.NormalCircle;

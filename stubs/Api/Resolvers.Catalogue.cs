@@ -23,7 +23,7 @@ public static partial class Resolvers
         ["RefreshedToken"] = (O, RefreshToken),
         ["createCustomerSearch"] = (OC, SaveSearch), ["preferencesValidate"] = (OC, PreferenceExists), ["missingProducts"] = (OC, MissingProduct),
         ["customerScannedHistory"] = (C, History), ["createNewCustomer"] = (C, CreateCustomer), ["customerProfile"] = (C, Profile),
-        ["createValuePack"] = (C, SaveValuesPacks), ["saveFavouriteStore"] = (C, SaveFavouriteStores), ["saveDefaultStore"] = (C, SaveDefaultStore),
+        ["createValuePack"] = (C, SaveValuesPacks), ["saveFavouriteStore"] = (C, SaveFavouriteStores), ["saveDefaultStore"] = (OC, SaveDefaultStore),
         ["createPreference"] = (C, CreatePreference), ["preferences"] = (C, PreferenceList),
         ["removePreferenceItem"] = (C, c => RemovePreferences(c, p => p.Id == c.Int("primary_id"))),
         ["removePreferredItem"] = (C, c => RemovePreferences(c, p => p.ParentId == c.Int("parent_id"))),

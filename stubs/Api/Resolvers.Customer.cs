@@ -103,7 +103,7 @@ public static partial class Resolvers
     static object SaveDefaultStore(Ctx c)
     {
         if (c.Str("store_type").Length == 0) return Status(400, "Please choose a store.");
-        (c.C.StoreType, c.C.BannerId) = (c.Str("store_type"), c.Str("banner_id"));
+        if (c.C != null) (c.C.StoreType, c.C.BannerId) = (c.Str("store_type"), c.Str("banner_id"));
         return Status(200, "Store selection saved.");
     }
 

@@ -2,6 +2,7 @@
 using System.Collections;
 using System.Diagnostics;
 using System.Text;
+using System.Text.RegularExpressions;
 using Android.Runtime;
 using BarcodeScanner.Mobile;
 using Microsoft.Maui;
@@ -144,6 +145,7 @@ namespace SOLNERIO.Phone
         {
             Label l when l.FormattedText != null => string.Concat(l.FormattedText.Spans.Select(s => s.Text)),
             Label l => l.Text,
+            Span sp when !string.IsNullOrWhiteSpace(sp.Text) => sp.Text.Trim(),
             Entry en => string.IsNullOrEmpty(en.Text) ? (en.Placeholder == null ? null : "[" + en.Placeholder + "]") : en.Text,
             Editor ed => ed.Text,
             CheckBox c => c.IsChecked ? "[x]" : "[ ]",
@@ -152,15 +154,21 @@ namespace SOLNERIO.Phone
             _ => null,
         };
 
-        /// <summary>Finds a visible element by x:Name, else by its text, on the top page.</summary>
+        /// <summary>Finds a visible element by x:Name, else by its text, on the top page; "KEY[N]" takes the Nth of several matches.</summary>
         public Element Find(string key)
         {
             var page = TopPage ?? throw new InvalidOperationException("no page");
             var all = Visible(page).ToList();
-            return all.FirstOrDefault(e => e.StyleId == key)
-                ?? all.FirstOrDefault(e => string.Equals(TextOf(e), key, StringComparison.OrdinalIgnoreCase))
-                ?? all.FirstOrDefault(e => TextOf(e)?.Contains(key, StringComparison.OrdinalIgnoreCase) == true)
-                ?? throw new InvalidOperationException("nothing on screen is named or reads: " + key);
+            var nth = Regex.Match(key, @"^(.+?)\s*\[(\d+)\]$");
+            if (nth.Success) key = nth.Groups[1].Value;
+            var matches = new[]
+            {
+                all.Where(e => e.StyleId == key).ToList(),
+                all.Where(e => string.Equals(TextOf(e), key, StringComparison.OrdinalIgnoreCase)).ToList(),
+                all.Where(e => TextOf(e)?.Contains(key, StringComparison.OrdinalIgnoreCase) == true).ToList(),
+            }.FirstOrDefault(m => m.Count > 0);
+            return matches?.ElementAtOrDefault(nth.Success ? int.Parse(nth.Groups[2].Value) - 1 : 0)
+                ?? throw new InvalidOperationException("nothing on screen is named or reads: " + key + (nth.Success ? $" [{nth.Groups[2].Value}]" : ""));
         }
 
         static IEnumerable<Element> Visible(Element e)
@@ -181,7 +189,7 @@ namespace SOLNERIO.Phone
                 var taps = (x as View)?.GestureRecognizers ?? (x as Span)?.GestureRecognizers;
                 if (taps != null && taps.OfType<TapGestureRecognizer>().Any())
                 {
-                    foreach (var t in taps.OfType<TapGestureRecognizer>().ToList()) t.SendTapped(x as View ?? (View)x.Parent);
+                    foreach (var t in taps.OfType<TapGestureRecognizer>().ToList()) t.SendTapped(x as View ?? x.Parent?.Parent as View);
                     return;
                 }
                 if (x.Parent is ICollectionHost items && items.TrySelect(x)) return;

@@ -886,6 +886,22 @@ namespace SOLNERIO.ViewModels
                 }
             });
         }
+        public Command ListCloseCommand
+        {
+            get => new Command(() =>
+            {
+                try
+                {
+                    IsAddListVisible = false;
+                    NewListName = string.Empty;
+                    Utility.HideKeyboard();
+                }
+                catch (Exception ex)
+                {
+                    Utility.GlobalError(ex);
+                }
+            });
+        }
 
         #region   popup
         public Command NormalFavCircleList

@@ -411,7 +411,7 @@ public partial class CategoryProductDetatilsView : ContentPage
             HorizontalOptions = LayoutOptions.CenterAndExpand
         };
         Grid.SetColumn(sortStack, 1);
-        sortStack.GestureRecognizers.Add(Tap("CMDSorting"));
+        sortStack.GestureRecognizers.Add(Tap("SortDataCommand"));
 
         var sortLabel = new Label
         {

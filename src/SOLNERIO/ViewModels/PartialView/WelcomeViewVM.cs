@@ -19,7 +19,7 @@ namespace SOLNERIO.ViewModels.PartialView
                 {
                     Microsoft.Maui.Storage.Preferences.Set("WFlag", true);
 
-                    await PushAsync(new RegistrationView()).ConfigureAwait(false);
+                    await PushAsync(new SignUpView()).ConfigureAwait(false);
                 }
                 else
                 {
