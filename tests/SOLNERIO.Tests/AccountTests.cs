@@ -63,6 +63,9 @@ namespace SOLNERIO.Tests
             Assert.Contains("Please enter a valid email address.", s);
             Assert.DoesNotContain("mobile number", s);
             Assert.StartsWith("EmailVerifyView", SendCode("acct-signup@example.com"));
+            Do("tap Terms of Service");
+            Do("tap here[2]");
+            Assert.Equal(2, DeviceHost.OpenedAddresses.Count);
             Assert.Matches("^[0-9]{4}$", Api.CodeFor("acct-signup@example.com"));
             Assert.NotEmpty(Database.DataBaseMethods.Instance.LatestSuggetion("", "parent"));
         }

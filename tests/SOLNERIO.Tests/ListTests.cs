@@ -51,6 +51,9 @@ namespace SOLNERIO.Tests
             Do("tap New list");
             Assert.Contains("Please enter list name.", Do("tap Submit"));
             Assert.DoesNotContain("Please enter list name.", Do("tap OK"));
+            Do("type entrybox Party");
+            Assert.DoesNotContain("entrybox", Do("tap (whitex)"));
+            Assert.Contains("[New List Name]", Do("tap New list"));
             Do("type entrybox Weekly");
             Assert.Contains("SfButton \"Weekly\"", Do("tap Submit"));
             Do("tap New list");
@@ -72,6 +75,7 @@ namespace SOLNERIO.Tests
         {
             var c = SignIn("lists-page@example.com");
             var l = AddList(c, "Weekly", ("Whole Milk", "Milk"), ("Oat Milk", "Milk"), ("Potato Chips", "Chips"));
+            Preferences.Set("StoreSelection", "My Favorite Stores");
             Launch();
             Do("tap My lists");
             var aisle = Do("tap Weekly");
@@ -82,6 +86,9 @@ namespace SOLNERIO.Tests
             TapInRow("Oat Milk", "Remove");
             Assert.DoesNotContain("Oat Milk", Screen);
             Assert.Equal(new[] { "Whole Milk", "Potato Chips" }, l.Items.Select(i => i.Keyword));
+            Do("tap Store");
+            Do("tap Submit");
+            Assert.Equal("FavoriteStore", c.StoreType);
             Do("tap Store");
             Do("tap Use All Stores");
             Do("tap Select One Store");

@@ -3,6 +3,7 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Storage;
 using Plugin.InAppBilling;
 using SOLNERIO.Api;
+using SOLNERIO.ViewModels;
 using Xunit;
 
 namespace SOLNERIO.Tests
@@ -73,7 +74,15 @@ namespace SOLNERIO.Tests
         {
             SignIn("nothing@example.com");
             Search("milk");
-            Assert.Contains("No record found.", Do("tap Company"));
+            var s = Do("tap Company");
+            Assert.Contains("No record found.", s);
+            Assert.Contains("No companies found.", s);
+            Do("tap OK");
+            Do("tap Keyword");
+            Do("type SearchBoxEntry zzqx");
+            s = Do("enter SearchBoxEntry");
+            Assert.Contains("No keywords found.", s);
+            Assert.DoesNotContain("Whole Milk", s);
         }
 
         [Fact]
@@ -92,6 +101,10 @@ namespace SOLNERIO.Tests
             Assert.True(At(s, "Milk") < At(s, "Yogurt"));
             s = Do("tap Sort by V Score");
             Assert.True(At(s, "Yogurt") < At(s, "Milk"));
+            Do("tap Sort by name");
+            Do("tap Sort by name");
+            var vm = (ProductDetailsVM)Host.TopPage.BindingContext;
+            Assert.Same(vm.ItemsSourcesBinderCopy, vm.ItemsSourcesBinder);
         }
 
         [Fact]
@@ -189,15 +202,19 @@ namespace SOLNERIO.Tests
         [Fact]
         public void CategoriesOpenACategoryAndAKeywordShortcut()
         {
-            SignIn("browse@example.com");
+            Launch();
             Do("tap Categories");
-            var s = Do("pick Grocery Yogurt");
+            var s = Do("pick Grocery Cereal");
             Assert.StartsWith("CategoryProductDetatilsView", s);
-            Assert.Contains("Greek Yogurt", s);
+            Assert.Contains("Granola", s);
+            Do("tap Brand");
+            Do("tap Default");
+            s = Do("tap A-Z");
+            Assert.True(At(s, "Harvest Table") < At(s, "Golden Oats"));
             Do("tap (GoBackArrow)");
             s = Do("pick Hotels Luxury");
             Assert.StartsWith("KeywordProductDetailsView", s);
-            Assert.Contains("Luxury", s);
+            Assert.Contains("Crest Hotels", s);
         }
 
         [Fact]

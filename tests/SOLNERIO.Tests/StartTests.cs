@@ -14,6 +14,7 @@ namespace SOLNERIO.Tests
             Launch();
             Assert.StartsWith("DashboatdScannerView", Screen);
             Assert.Contains("WelcomeView", Screen);
+            Assert.StartsWith("SignUpView", Do("tap Register"));
         }
 
         [Theory]
