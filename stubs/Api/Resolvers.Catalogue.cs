@@ -200,7 +200,9 @@ public static partial class Resolvers
         {
             code = 200, comment = "Code verified.", iscodeValidated = 1, device_id = cu.EncDevice, accountCode = c.Str("accountCode"), access_token = s.Issue(cu),
             old_user = old, customerProfile = cu.Profile, valuePack = cu.ValuePacks.Count > 0, favoriteStore = cu.Stores.Count > 0, preference = cu.Prefs.Count > 0,
-            is_subscribed = cu.SubEnd > s.Now, store_type = cu.StoreType, banner_id = cu.BannerId, magicotp = "0",
+            is_subscribed = cu.SubEnd > s.Now, banner_id = cu.BannerId, magicotp = "0",
+            // a one-store choice is answered as the store's name, the way the app shows it
+            store_type = cu.StoreType == "SelectOneStore" ? s.Data.Stores.FirstOrDefault(x => x.BannerId.ToString() == cu.BannerId)?.Name ?? cu.StoreType : cu.StoreType,
             subscription_details = new { start_date = Ny(cu.SubStart), end_date = Ny(cu.SubEnd), product_id = cu.ProductId },
         };
     }

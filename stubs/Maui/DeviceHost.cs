@@ -81,6 +81,15 @@ namespace Microsoft.Maui
 
         public static void Log(string line) => Output?.Invoke(line);
 
+        /// <summary>Makes the calling thread the main thread of the app it starts, as the thread that starts an app is.</summary>
+        public static void BecomeMainThread() => ApplicationModel.MainThread.Become();
+
+        /// <summary>Runs the work queued for the main thread, waiting up to waitMs for the first; false when none came.</summary>
+        public static bool RunMainThread(int waitMs = 0) => ApplicationModel.MainThread.RunPending(waitMs);
+
+        /// <summary>Off the main thread, before a request goes out: waits until the main thread has run the work queued so far.</summary>
+        public static void CatchUpMainThread() => ApplicationModel.MainThread.CatchUp();
+
         /// <summary>Forgets what the last run left: dialogs, records and handed inputs.</summary>
         public static void Reset()
         {

@@ -27,9 +27,10 @@ namespace SOLNERIO.Phone
         public MainActivity Activity { get; private set; }
         public Application App => Application.Current;
 
-        /// <summary>Creates MainApplication and MainActivity as Android would, then starts the App.</summary>
+        /// <summary>Creates MainApplication and MainActivity as Android would, then starts the App; this thread is its main thread.</summary>
         public void Start()
         {
+            DeviceHost.BecomeMainThread();
             MainApplication = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
             MainApplication.OnCreate();
             var app = MainApplication.Application;
@@ -94,7 +95,7 @@ namespace SOLNERIO.Phone
             dialog.Answer(button);
         }
 
-        /// <summary>Waits until no request is in flight and the screen has stopped changing.</summary>
+        /// <summary>Runs the main thread's work until no request is in flight, none is queued and the screen has stopped changing.</summary>
         public void Settle(int timeoutMs = 15000)
         {
             var watch = Stopwatch.StartNew();
@@ -102,10 +103,10 @@ namespace SOLNERIO.Phone
             int quiet = 0;
             while (watch.ElapsedMilliseconds < timeoutMs && quiet < 3)
             {
-                Thread.Sleep(100);
+                var ran = DeviceHost.RunMainThread(100);
                 string now;
                 try { now = Screen() + DeviceHost.Dialogs.Count; } catch { now = null; }
-                quiet = Volatile.Read(ref inFlight) == 0 && now != null && now == last ? quiet + 1 : 0;
+                quiet = !ran && Volatile.Read(ref inFlight) == 0 && ThreadPool.PendingWorkItemCount == 0 && now != null && now == last ? quiet + 1 : 0;
                 last = now;
             }
         }
@@ -234,7 +235,7 @@ namespace SOLNERIO.Phone
             camera.Detect(barcode);
         }
 
-        // ---- requests in flight (System.Net.Http's diagnostic events) ----
+        // ---- requests in flight (System.Net.Http's diagnostic events); one sent off the main thread leaves once it caught up ----
 
         void IObserver<DiagnosticListener>.OnNext(DiagnosticListener listener)
         {
@@ -243,7 +244,7 @@ namespace SOLNERIO.Phone
 
         void IObserver<KeyValuePair<string, object>>.OnNext(KeyValuePair<string, object> e)
         {
-            if (e.Key == "System.Net.Http.HttpRequestOut.Start") Interlocked.Increment(ref inFlight);
+            if (e.Key == "System.Net.Http.HttpRequestOut.Start") { Interlocked.Increment(ref inFlight); DeviceHost.CatchUpMainThread(); }
             else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") Interlocked.Decrement(ref inFlight);
         }
 

@@ -51,7 +51,7 @@ namespace SOLNERIO.Tests
 
         string WaitFor(string text, int seconds = 10)
         {
-            for (int i = 0; i < seconds * 10 && !Screen.Contains(text); i++) Thread.Sleep(100);
+            for (int i = 0; i < seconds * 10 && !Screen.Contains(text); i++) DeviceHost.RunMainThread(100);
             return Screen;
         }
 
@@ -211,8 +211,10 @@ namespace SOLNERIO.Tests
         public void ProfileShowsAndReEditsTheCustomer()
         {
             const string email = "acct-profile@example.com";
-            Finished(email, DateTime.UtcNow.AddDays(10));
+            var c = Finished(email, DateTime.UtcNow.AddDays(10));
+            (c.StoreType, c.BannerId) = ("SelectOneStore", "106");
             Assert.StartsWith("DashboatdScannerView", SignIn(email));
+            Assert.Equal("Sunrise Supermarket", Preferences.Get("StoreSelection", ""));
             var s = Do("tap Profile");
             Assert.Contains(email, s);
             Assert.Contains("(555)123-4567", s);

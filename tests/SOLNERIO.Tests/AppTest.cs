@@ -39,6 +39,13 @@ namespace SOLNERIO.Tests
 
         protected string Screen => Host.Screen();
 
+        /// <summary>Runs the main thread's work until the task is done, as the device's main loop does while the app awaits it.</summary>
+        protected static T Wait<T>(Task<T> task)
+        {
+            while (!task.IsCompleted) DeviceHost.RunMainThread(100);
+            return task.GetAwaiter().GetResult();
+        }
+
         /// <summary>A customer who finished sign-up earlier: known to the backend, its token kept on the phone.</summary>
         protected Customer SignedIn(string email)
         {

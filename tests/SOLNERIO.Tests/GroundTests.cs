@@ -41,7 +41,7 @@ namespace SOLNERIO.Tests
         }
 
         [Fact]
-        public async Task ExpiredTokenIsRefreshed()
+        public void ExpiredTokenIsRefreshed()
         {
             Launch();
             var store = Fixture.Api.Store;
@@ -52,23 +52,23 @@ namespace SOLNERIO.Tests
             }
             Preferences.Set("AccessToken", "expired-token");
 
-            var first = await new GraphClient().FetcheSavedList<object>(Utility.FetchedSavedList());
+            var first = Wait(new GraphClient().FetcheSavedList<object>(Utility.FetchedSavedList()));
 
             Assert.Equal("Unauthenticated.", first.Errors[0].Message);
             var renewed = Preferences.Get("AccessToken", "");
             Assert.NotEqual("expired-token", renewed);
             Assert.True(Utility.RefereshTokkenhit);
-            Assert.Empty((await new GraphClient().FetcheSavedList<object>(Utility.FetchedSavedList())).Errors);
+            Assert.Empty(Wait(new GraphClient().FetcheSavedList<object>(Utility.FetchedSavedList())).Errors);
         }
 
         [Fact]
-        public async Task UnknownTokenSignsOut()
+        public void UnknownTokenSignsOut()
         {
             Launch();
             Preferences.Set("AccessToken", "forged-token");
             Preferences.Set("PageFlow", 5);
 
-            await new GraphClient().FetcheSavedList<object>(Utility.FetchedSavedList());
+            Wait(new GraphClient().FetcheSavedList<object>(Utility.FetchedSavedList()));
             Host.Settle();
 
             Assert.False(Preferences.ContainsKey("PageFlow"));

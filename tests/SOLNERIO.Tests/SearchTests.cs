@@ -215,6 +215,7 @@ namespace SOLNERIO.Tests
             s = Do("pick Hotels Luxury");
             Assert.StartsWith("KeywordProductDetailsView", s);
             Assert.Contains("Crest Hotels", s);
+            Assert.Equal(At(s, "Bluebird Suites"), s.LastIndexOf("\"Bluebird Suites\""));
         }
 
         [Fact]

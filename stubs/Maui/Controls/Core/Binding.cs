@@ -1,8 +1,10 @@
 // Stand-in for Microsoft.Maui.Controls bindings: reads the source along a dotted path by reflection, follows
-// INotifyPropertyChanged on every step, applies converter/StringFormat, and writes back for two-way modes.
+// INotifyPropertyChanged on every step (a change raised on another thread is applied on the main thread), applies
+// converter/StringFormat, and writes back for two-way modes.
 using System.ComponentModel;
 using System.Globalization;
 using System.Reflection;
+using Microsoft.Maui.ApplicationModel;
 
 namespace Microsoft.Maui.Controls
 {
@@ -123,7 +125,7 @@ namespace Microsoft.Maui.Controls
                 var name = parts[i];
                 if (Mode != BindingMode.OneTime && current is INotifyPropertyChanged npc)
                 {
-                    PropertyChangedEventHandler h = (_, e) => { if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == name) Apply(); };
+                    PropertyChangedEventHandler h = (_, e) => { if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == name) MainThread.BeginInvokeOnMainThread(Apply); };
                     npc.PropertyChanged += h;
                     lock (_subscriptions) _subscriptions.Add((npc, h));
                 }

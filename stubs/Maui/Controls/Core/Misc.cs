@@ -124,15 +124,15 @@ namespace Microsoft.Maui.Controls
         public Command(Action<T> execute, Func<T, bool> canExecute) : base(o => execute((T)o), o => (o is T || o == null) && canExecute((T)o)) { }
     }
 
-    // The obsolete static API: this device is an Android phone whose main thread runs the work at once.
+    // The obsolete static API: this device is an Android phone; main-thread work goes to MainThread.
     public static class Device
     {
         public const string Android = "Android", iOS = "iOS", WinUI = "WinUI", MacCatalyst = "MacCatalyst", Tizen = "Tizen";
         public static string RuntimePlatform => Android;
 
-        public static void BeginInvokeOnMainThread(Action action) => action();
+        public static void BeginInvokeOnMainThread(Action action) => ApplicationModel.MainThread.BeginInvokeOnMainThread(action);
 
-        public static Task InvokeOnMainThreadAsync(Action action) { action(); return Task.CompletedTask; }
+        public static Task InvokeOnMainThreadAsync(Action action) => ApplicationModel.MainThread.InvokeOnMainThreadAsync(action);
 
         // A real timer: the callback runs on a background thread after each interval, again while it returns true.
         public static void StartTimer(TimeSpan interval, Func<bool> callback)

@@ -3,6 +3,7 @@
 using System.Collections;
 using System.Collections.Specialized;
 using System.Windows.Input;
+using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Graphics;
 
 namespace Microsoft.Maui.Controls
@@ -135,6 +136,7 @@ namespace Microsoft.Maui.Controls
 
         void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (!MainThread.IsMainThread) { MainThread.BeginInvokeOnMainThread(() => OnCollectionChanged(sender, e)); return; }
             FillItems();
             if (SelectedItem != null) Sync(() => SelectedIndex = ItemsSource?.IndexOf(SelectedItem) ?? -1);
         }

@@ -2,6 +2,7 @@
 // of ItemsSource is made from ItemTemplate and kept as a logical child, so the device host and tests can see and tap it.
 using System.Collections;
 using System.Collections.Specialized;
+using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Graphics;
 
 namespace Microsoft.Maui.Controls
@@ -23,6 +24,7 @@ namespace Microsoft.Maui.Controls
         readonly Action _clear;
         IEnumerable _source;
         DataTemplate _template;
+        int _resetQueued;
 
         public ItemsFeed(BindableObject owner, Action<int, Element> insert, Action<int> removeAt, Action clear)
         {
@@ -57,6 +59,13 @@ namespace Microsoft.Maui.Controls
 
         void Changed(object sender, NotifyCollectionChangedEventArgs e)
         {
+            // A change raised on another thread reaches the views on the main thread, as the source stands then.
+            if (!MainThread.IsMainThread || _resetQueued == 1)
+            {
+                if (Interlocked.Exchange(ref _resetQueued, 1) == 0)
+                    MainThread.BeginInvokeOnMainThread(() => { _resetQueued = 0; Reset(); });
+                return;
+            }
             if (e.Action == NotifyCollectionChangedAction.Add && e.NewStartingIndex >= 0)
                 for (var i = 0; i < e.NewItems.Count; i++) _insert(e.NewStartingIndex + i, Make(e.NewItems[i]));
             else if (e.Action == NotifyCollectionChangedAction.Remove && e.OldStartingIndex >= 0)
