@@ -1011,14 +1011,12 @@ namespace SOLNERIO.ViewModels
                                         if (Utility.CategoriesViewShorting == true)
                                         {
                                             await Task.Delay(2000);
-                                            IsVSorted = 0;
-                                            CMDSortingByScore();
+                                            MainThread.BeginInvokeOnMainThread(() => { IsVSorted = 0; CMDSortingByScore(); });
                                             Utility.CategoriesViewShorting = false;
                                         }
                                         else
                                         {
-                                            IsVSorted = 2;
-                                            CMDSortingByScore();
+                                            MainThread.BeginInvokeOnMainThread(() => { IsVSorted = 2; CMDSortingByScore(); });
                                         }
                                         break;
                                     case 204:

@@ -110,12 +110,14 @@ namespace SOLNERIO.Tests
         [Fact]
         public void KeywordPageOpensItsCategoryAndParent()
         {
-            SignIn("links@example.com");
+            SignIn("links@example.com").SubEnd = DateTime.UtcNow.AddDays(7);
+            Launch();
             Do("tap Search");
             Do("type SearchBoxEntry whole");
             Do("tap Keyword");
             var s = Do("tap Whole Milk");
             Assert.StartsWith("KeywordProductDetailsView", s);
+            Assert.Contains("(downsorticon.png)", Do("tap V Score"));
             s = Do("tap Milk");
             Assert.StartsWith("CategoryProductDetatilsView", s);
             Assert.Contains("Oat Milk", s);

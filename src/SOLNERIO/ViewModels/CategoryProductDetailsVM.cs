@@ -898,14 +898,12 @@ public partial class CategoryProductDetailsVM : BaseViewModel
                                 if (Utility.CategoriesViewShorting)
                                 {
                                     await Task.Delay(2000);
-                                    IsSorted = 0;
-                                    SortData();
+                                    MainThread.BeginInvokeOnMainThread(() => { IsSorted = 0; SortData(); });
                                     Utility.CategoriesViewShorting = false;
                                 }
                                 else
                                 {
-                                    IsSorted = 2;
-                                    SortData();
+                                    MainThread.BeginInvokeOnMainThread(() => { IsSorted = 2; SortData(); });
                                 }
                             }
                             else if (responseModel.Data.CategoryDetail.Code == 204)
