@@ -68,7 +68,16 @@ namespace SOLNERIO.Services
             if (!IsSingleTokenAvailable)
             {
                 IsSingleTokenAvailable = true;
-                var response = await ExecuteRefreshTokenAsync<RefreshTokenResposneModel>(query);
+                RefreshTokenResposneModel response;
+                try
+                {
+                    response = await ExecuteRefreshTokenAsync<RefreshTokenResposneModel>(query);
+                }
+                catch
+                {
+                    IsSingleTokenAvailable = false;
+                    throw;
+                }
                 if (response != null)
                 {
                     if(response.Data!=null)
