@@ -66,7 +66,7 @@ namespace SOLNERIO
         protected override void AttachBaseContext(Context? @base)
         {
             var overrideConfiguration = new Configuration();
-            overrideConfiguration = @base?.Resources?.Configuration!;
+            overrideConfiguration = new Configuration(@base?.Resources?.Configuration!);
             overrideConfiguration.SetToDefaults();
             // Dont't affect by font Scale of device
             overrideConfiguration.FontScale = 1f;

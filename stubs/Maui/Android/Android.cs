@@ -42,6 +42,8 @@ namespace Android.Content.Res
 {
     public class Configuration
     {
+        public Configuration() { }
+        public Configuration(Configuration original) => FontScale = original.FontScale;
         public float FontScale { get; set; } = 1f;
         public void SetToDefaults() => FontScale = 1f;
     }
