@@ -210,7 +210,7 @@ namespace SOLNERIO.ViewModels
             }
             else
             {
-                var regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+                var regex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
                 var match = regex.Match(EmailAddress);
                 if (!match.Success)
                 {
