@@ -1064,7 +1064,7 @@ namespace SOLNERIO.ViewModels
                                             switch (IsSorted)
                                             {
                                                 case 1:
-                                                    AscendingSort();
+                                                    MainThread.BeginInvokeOnMainThread(AscendingSort);
                                                     break;
                                                 case 2:
                                                     DescendingSort();
