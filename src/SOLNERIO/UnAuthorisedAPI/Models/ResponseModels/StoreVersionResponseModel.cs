@@ -4,7 +4,7 @@ namespace SOLNERIO.Models.ResponseModels
 {
     public class DataStoreVersion
     {
-        public SaveVersionStoreVersion DaveVersion { get; set; }
+        public SaveVersionStoreVersion SaveVersion { get; set; }
 
     }
     public class StoreVersionResponseModel : UnauthenticatedErrorModel
