@@ -292,7 +292,7 @@ namespace SOLNERIO.ViewModels
                         else
                         {
                             IsAlertOk = true;
-                            DisplayAlertOkMessage = favoriteList.Data.SaveFavouriteStore.Comment;
+                            DisplayAlertOkMessage = favoriteList.Data.SaveFavouriteStore?.Comment ?? Utility.ServerSideIssueMessage;
                         }
                     }
                     else
@@ -329,8 +329,16 @@ namespace SOLNERIO.ViewModels
         });
         public Command CommandFinishSetup => commandFinishSetup = new Command(async () =>
         {
-            await StoreFavouriteStores();
-            IsBusyTask = false;
+            if (IsBusyTask) { return; } IsBusyTask = true;
+            try
+            {
+                await StoreFavouriteStores();
+            }
+            catch (Exception ex)
+            {
+                Utility.GlobalError(ex, PageName, nameof(CommandFinishSetup));
+            }
+            finally { IsBusyTask = false; }
         });
 
         // Run this command on the Ok button of Alertview
@@ -1446,6 +1454,7 @@ namespace SOLNERIO.ViewModels
             try
             {
                 Vibrate();
+                IsDragFromFirst = IsDragFromSecond = IsDragFromThird = IsDragFromFourth = IsDragFromFifth = IsDragFromSixth = false;
                 dragEvent = param as FavoriteStoresModel;
             }
             catch (Exception ex)
@@ -1562,6 +1571,7 @@ namespace SOLNERIO.ViewModels
             if (IsBusyTask) { return; } IsBusyTask = true;
             try
             {
+                if (FavouriteStoresList == null || BeDefaultFavouriteStoresList == null) { return; }
                 switch (SortFlag)
                 {
                     case 0:
