@@ -52,7 +52,7 @@ namespace SOLNERIO.ViewModels.PartialView
             }
         }
 
-        private static string encBase64Image;
+        private string encBase64Image;
         public string EncBase64Image
         {
             get { return encBase64Image; }
