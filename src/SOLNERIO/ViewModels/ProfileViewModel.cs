@@ -235,7 +235,10 @@ namespace SOLNERIO.ViewModels
                                         selectedValuesPackModel.ValuePackId = item.Values_pack_id;
                                         selectedValuesPackModel.ValuePackName = item.Values_pack_name;
 
-                                        this.ValuesItemSource.Add(selectedValuesPackModel);
+                                        MainThread.BeginInvokeOnMainThread(() =>
+                                        {
+                                            this.ValuesItemSource.Add(selectedValuesPackModel);
+                                        });
                                     }
 
                                     this.FavouriteItemSource = new ObservableCollection<SelectedFavouriteStores>();
@@ -266,8 +269,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await ManageUserProfile();
                                 Utility.RefereshTokkenhit = false;
+                                await ManageUserProfile();
                             }
                             else
                             {
@@ -341,8 +344,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await DeleteAccount();
                                 Utility.RefereshTokkenhit = false;
+                                await DeleteAccount();
                             }
                             else
                             {
