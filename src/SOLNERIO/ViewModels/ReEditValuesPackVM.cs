@@ -247,8 +247,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await ManageValuesPack();
                                 Utility.RefereshTokkenhit = false;
+                                await ManageValuesPack();
                             }
                             else
                             {
@@ -307,8 +307,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await SaveValuesPack();
                                 Utility.RefereshTokkenhit = false;
+                                await SaveValuesPack();
                             }
                             else
                             {
@@ -448,6 +448,9 @@ namespace SOLNERIO.ViewModels
                         IsBusyTask = true;
                         Vibrate();
                         dragEvent = param as ValuesPackModel;
+                        IsDragFromFirst = false;
+                        IsDragFromSecond = false;
+                        IsDragFromThird = false;
                     }
                     catch (Exception ex)
                     {
@@ -878,10 +881,7 @@ namespace SOLNERIO.ViewModels
 
                         if (DataFetchFlag)
                         {
-                            await Task.Run(async () =>
-                            {
-                                await ManageValuesPack().ConfigureAwait(true);
-                            });
+                            await ManageValuesPack();
                         }
                     }
                     catch (Exception ex)
