@@ -8,6 +8,7 @@ using Microsoft.Maui.Devices;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
 using Mopups.Services;
+using Newtonsoft.Json;
 using Plugin.Media;
 using System.Collections.ObjectModel;
 using System.Globalization;
@@ -1627,7 +1628,7 @@ namespace SOLNERIO.ViewModels
 
                     SaveListResponseModel getresult = await amd.SaveNewList<SaveListResponseModel>(Utility.SaveNewList(("\"" + brand + "\""), 
                         ("\"" + parent + "\""), ("\"" + keyword + "\""),
-                        ("\"" + category + "\""), ("\"" + newlistname + "\""),
+                        ("\"" + category + "\""), JsonConvert.SerializeObject(newlistname ?? string.Empty),
                         ("\"" + list_id + "\""), ("\"" + add_Screen + "\""),"\""+Latitude.ToString()+"\"","\""+Longitude.ToString()+"\"",
                         ("\"" + upc +"\""))).ConfigureAwait(false);
 
