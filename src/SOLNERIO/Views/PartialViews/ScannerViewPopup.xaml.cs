@@ -43,8 +43,9 @@ public partial class ScannerViewPopup : PopupPage
             Constants.ScanText = resultstring;
             MainThread.BeginInvokeOnMainThread(async () =>
                 {
-                    if (!string.IsNullOrEmpty(resultstring))
+                    if (!string.IsNullOrEmpty(resultstring) && this.flag == 0)
                     {
+                        this.flag = 1;
                         await Application.Current.MainPage.Navigation.PushAsync(new SuccessfullScanResultView(this.ItemId, resultstring)).ConfigureAwait(false);
                     }
                 });
@@ -69,4 +70,10 @@ public partial class ScannerViewPopup : PopupPage
     }
 
     public int ItemId { get; set; }
+
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        this.flag = 0;
+    }
 }
