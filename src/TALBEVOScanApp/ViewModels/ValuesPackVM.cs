@@ -822,10 +822,7 @@ public class ValuesPackVM : BaseViewModel
 
             if (DataFetchFlag)
             {
-                await Task.Run(async () =>
-                {
-                    await ManageValuesPack().ConfigureAwait(true);
-                });
+                await ManageValuesPack();
             }
 
             IsBusyTask = false;
