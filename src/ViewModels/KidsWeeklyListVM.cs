@@ -887,7 +887,7 @@ namespace SOLNERIO.ViewModels
                     }
                     finally
                     {
-                        IsLoader = true;
+                        IsLoader = false;
                         IsBusyTask = false;
                     }
                 });
