@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -306,7 +307,7 @@ namespace SOLNERIO.ViewModels
             Boolean isValidateZip = false;
             if (!string.IsNullOrEmpty(ZipCode))
             {
-                if (ZipCode.Length == 5)
+                if (ZipCode.Length == 5 && int.TryParse(ZipCode, out _))
                 {
                     if (1 <= Convert.ToInt32(ZipCode) || Convert.ToInt32(ZipCode) >= 99999)
                     {
@@ -410,13 +411,13 @@ namespace SOLNERIO.ViewModels
             {
                 switch (GenderSex.Gender)
                 {
-                    case "Male":
+                    case var male when male == AppResource.Male:
                         {
-                            GenderValue = AppResource.Male;
+                            GenderValue = AppResource.ResourceManager.GetString(nameof(AppResource.Male), CultureInfo.InvariantCulture);
                         }break;
-                    case "Female":
+                    case var female when female == AppResource.Female:
                         {
-                            GenderValue = AppResource.Female;
+                            GenderValue = AppResource.ResourceManager.GetString(nameof(AppResource.Female), CultureInfo.InvariantCulture);
                         }
                         break;
                     default:
