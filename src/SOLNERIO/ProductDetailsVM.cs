@@ -733,8 +733,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await SaveNewList(brand, parent, keyword, category, newlistname, list_id, add_Screen, upc);
                                 Utility.RefereshTokkenhit = false;
+                                await SaveNewList(brand, parent, keyword, category, newlistname, list_id, add_Screen, upc);
                             }
                             else
                             {
@@ -839,8 +839,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await FetchExistingList();
                                 Utility.RefereshTokkenhit = false;
+                                await FetchExistingList();
                             }
 
                         }
@@ -1101,8 +1101,8 @@ namespace SOLNERIO.ViewModels
                             IsNoSuggestionVisble = true;
                             if (Utility.RefereshTokkenhit)
                             {
-                                await ManageSuggestions(ParentId, Type, currentpage, pagesize);
                                 Utility.RefereshTokkenhit = false;
+                                await ManageSuggestions(ParentId, Type, currentpage, pagesize);
                             }
                             else
                             {
@@ -1168,8 +1168,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await checkprefered();
                                 Utility.RefereshTokkenhit = false;
+                                await checkprefered();
                             }
                             else
                             {
@@ -1247,8 +1247,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await DontCheckedClick();
                                 Utility.RefereshTokkenhit = false;
+                                await DontCheckedClick();
                             }
                             else
                             {
@@ -1328,8 +1328,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await RemoveProductFromPreferedorNot(Id);
                                 Utility.RefereshTokkenhit = false;
+                                await RemoveProductFromPreferedorNot(Id);
                             }
                             else
                             {

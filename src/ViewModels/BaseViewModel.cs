@@ -103,8 +103,8 @@ namespace SOLNERIO.ViewModels
                 {
                     if (Utility.RefereshTokkenhit)
                     {
-                        await GetFavoriteLists();
                         Utility.RefereshTokkenhit = false;
+                        await GetFavoriteLists();
                     }
                     return;
                 }
@@ -374,8 +374,8 @@ namespace SOLNERIO.ViewModels
                 var result = await amd.UpdateSubscriber<UpdateSubscriberResponseModel>(Utility.UpdateSubscriber(Q(status), Q(Latitude), Q(Longitude), Q(endDate))).ConfigureAwait(false);
                 if (result?.Data == null && Utility.RefereshTokkenhit)
                 {
-                    await UpdateSubscriberStatus(status, endDate);
                     Utility.RefereshTokkenhit = false;
+                    await UpdateSubscriberStatus(status, endDate);
                 }
             }
             catch (Exception ex) { Utility.GlobalError(ex, PageName, nameof(UpdateSubscriberStatus)); }

@@ -689,8 +689,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit == true)
                             {
-                                await FetchExistingList();
                                 Utility.RefereshTokkenhit = false;
+                                await FetchExistingList();
                             }
                         }
                     }
@@ -1051,8 +1051,8 @@ namespace SOLNERIO.ViewModels
                             IsNoSuggestionVisble = true;
                             if (Utility.RefereshTokkenhit == true)
                             {
-                                await ManageSuggestions(CategoryId, Type, currentpage, pagesize);
                                 Utility.RefereshTokkenhit = false;
+                                await ManageSuggestions(CategoryId, Type, currentpage, pagesize);
                             }
                             else
                             {
@@ -1143,8 +1143,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit == true)
                             {
-                                await ManageStoreSelection();
                                 Utility.RefereshTokkenhit = false;
+                                await ManageStoreSelection();
                             }
                             else
                             {

@@ -361,8 +361,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await ManageStoreSelection();
                                 Utility.RefereshTokkenhit = false;
+                                await ManageStoreSelection();
                             }
                             else
                             {
@@ -592,8 +592,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await ManageSaveList();
                                 Utility.RefereshTokkenhit = false;
+                                await ManageSaveList();
                             }
                             else
                             {
@@ -655,8 +655,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await RemoveProduct(list_id);
                                 Utility.RefereshTokkenhit = false;
+                                await RemoveProduct(list_id);
                             }
                             else
                             {
@@ -705,8 +705,8 @@ namespace SOLNERIO.ViewModels
                     {
                         if (Utility.RefereshTokkenhit == true)
                         {
-                            await CheckedItems(item_Id);
                             Utility.RefereshTokkenhit = false;
+                            await CheckedItems(item_Id);
                         }
                         else
                         {

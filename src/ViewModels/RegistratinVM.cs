@@ -472,8 +472,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utilities.Utility.RefereshTokkenhit)
                             {
-                                await RegisterUser();
                                 Utilities.Utility.RefereshTokkenhit = false;
+                                await RegisterUser();
                             }
                             else
                             

@@ -1251,8 +1251,8 @@ namespace SOLNERIO.ViewModels
                         }
                         else if (Utility.RefereshTokkenhit)
                         {
-                            await FetchExistingList();
                             Utility.RefereshTokkenhit = false;
+                            await FetchExistingList();
                         }
                     }
                 }
@@ -1320,8 +1320,8 @@ namespace SOLNERIO.ViewModels
                         }
                         else if (Utility.RefereshTokkenhit)
                         {
-                            await SaveNewList(brand, parent, keyword, category, newlistname, list_id, add_Screen, upc);
                             Utility.RefereshTokkenhit = false;
+                            await SaveNewList(brand, parent, keyword, category, newlistname, list_id, add_Screen, upc);
                         }
                         else
                         {
@@ -1606,8 +1606,8 @@ namespace SOLNERIO.ViewModels
                         }
                         else if (Utility.RefereshTokkenhit)
                         {
-                            await checkprefered();
                             Utility.RefereshTokkenhit = false;
+                            await checkprefered();
                         }
                         else
                         {
@@ -1679,8 +1679,8 @@ namespace SOLNERIO.ViewModels
                         }
                         else if (Utility.RefereshTokkenhit)
                         {
-                            await DontCheckedClick();
                             Utility.RefereshTokkenhit = false;
+                            await DontCheckedClick();
                         }
                         else
                         {
@@ -1745,8 +1745,8 @@ namespace SOLNERIO.ViewModels
                         }
                         else if (Utility.RefereshTokkenhit)
                         {
-                            await RemoveProductFromPreferedorNot(Id);
                             Utility.RefereshTokkenhit = false;
+                            await RemoveProductFromPreferedorNot(Id);
                         }
                         else
                         {
@@ -1816,8 +1816,8 @@ namespace SOLNERIO.ViewModels
                         }
                         else if (Utility.RefereshTokkenhit)
                         {
-                            await ManageStoreSelection();
                             Utility.RefereshTokkenhit = false;
+                            await ManageStoreSelection();
                         }
                         else
                         {

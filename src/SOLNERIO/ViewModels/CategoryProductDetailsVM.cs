@@ -932,8 +932,8 @@ public partial class CategoryProductDetailsVM : BaseViewModel
                         IsNoSuggestionVisble = true;
                         if (Utility.RefereshTokkenhit)
                         {
-                            await ManageSuggestions(CategoryId, Type, currentpage, pagesize);
                             Utility.RefereshTokkenhit = false;
+                            await ManageSuggestions(CategoryId, Type, currentpage, pagesize);
                         }
                         else
                         {
@@ -1012,8 +1012,8 @@ public partial class CategoryProductDetailsVM : BaseViewModel
                     {
                         if (Utility.RefereshTokkenhit)
                         {
-                            await FetchExistingList();
                             Utility.RefereshTokkenhit = false;
+                            await FetchExistingList();
                         }
                     }
                 }
@@ -1106,8 +1106,8 @@ public partial class CategoryProductDetailsVM : BaseViewModel
                     {
                         if (Utility.RefereshTokkenhit)
                         {
-                            await SaveNewList(brand, parent, keyword, category, newlistname, list_id, add_Screen, upc);
                             Utility.RefereshTokkenhit = false;
+                            await SaveNewList(brand, parent, keyword, category, newlistname, list_id, add_Screen, upc);
                         }
                         else
                         {
@@ -1216,8 +1216,8 @@ public partial class CategoryProductDetailsVM : BaseViewModel
                     {
                         if (Utility.RefereshTokkenhit)
                         {
-                            await ManageStoreSelection();
                             Utility.RefereshTokkenhit = false;
+                            await ManageStoreSelection();
                         }
                         else
                         {

@@ -385,8 +385,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await SendOTP();
                                 Utility.RefereshTokkenhit = false;
+                                await SendOTP();
                             }
                             else
                             {

@@ -243,8 +243,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await GetFavoriteLists();
                                 Utility.RefereshTokkenhit = false;
+                                await GetFavoriteLists();
                             }
                             else
                             {
@@ -299,8 +299,8 @@ namespace SOLNERIO.ViewModels
                     {
                         if (Utility.RefereshTokkenhit)
                         {
-                            await StoreFavouriteStores();
                             Utility.RefereshTokkenhit = false;
+                            await StoreFavouriteStores();
                         }
                         else
                         {

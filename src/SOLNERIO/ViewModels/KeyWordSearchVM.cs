@@ -2039,8 +2039,8 @@ namespace SOLNERIO.ViewModels
                     }
                     else if (Utility.RefereshTokkenhit)
                     {
-                        await FetchExistingList();
                         Utility.RefereshTokkenhit = false;
+                        await FetchExistingList();
                     }
                 }
             }
@@ -2400,8 +2400,8 @@ namespace SOLNERIO.ViewModels
                                     IsSeperatorScrollVisible = false;
                                     if (Utility.RefereshTokkenhit)
                                     {
-                                        await ManageOpenSearchAPI(datasearch, type);
                                         Utility.RefereshTokkenhit = false;
+                                        await ManageOpenSearchAPI(datasearch, type);
                                     }
                                     else
                                     {
@@ -2590,8 +2590,8 @@ namespace SOLNERIO.ViewModels
 
                                 if (Utility.RefereshTokkenhit)
                                 {
-                                    await ManageFilterCompanySearchAPI(datasearch);
                                     Utility.RefereshTokkenhit = false;
+                                    await ManageFilterCompanySearchAPI(datasearch);
                                 }
                                 else
                                 {
@@ -2690,8 +2690,8 @@ namespace SOLNERIO.ViewModels
                             {
                                 if (Utility.RefereshTokkenhit)
                                 {
-                                    await ManageFilterKeywordSearchAPI(datasearch);
                                     Utility.RefereshTokkenhit = false;
+                                    await ManageFilterKeywordSearchAPI(datasearch);
                                 }
                                 else
                                 {
@@ -2815,8 +2815,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await SaveNewList(brand, parent, keyword, category, newlistname, list_id, add_Screen, upc);
                                 Utility.RefereshTokkenhit = false;
+                                await SaveNewList(brand, parent, keyword, category, newlistname, list_id, add_Screen, upc);
                             }
                             else
                             {
@@ -3046,8 +3046,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await ManageStoreSelection();
                                 Utility.RefereshTokkenhit = false;
+                                await ManageStoreSelection();
                             }
                             else
                             {

@@ -428,8 +428,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await ManageSavedList();
                                 Utility.RefereshTokkenhit = false;
+                                await ManageSavedList();
                             }
                         }
                     }
@@ -490,8 +490,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await RemoveList(list_id);
                                 Utility.RefereshTokkenhit = false;
+                                await RemoveList(list_id);
                             }
                             else
                             {
@@ -560,8 +560,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await CreateNewList();
                                 Utility.RefereshTokkenhit = false;
+                                await CreateNewList();
                             }
                             else
                             {

@@ -654,8 +654,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (SOLNERIO.Utilities.Utility.RefereshTokkenhit)
                             {
-                                await BuyItems();
                                 SOLNERIO.Utilities.Utility.RefereshTokkenhit = false;
+                                await BuyItems();
                                 return;
                             }
 
@@ -716,8 +716,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (SOLNERIO.Utilities.Utility.RefereshTokkenhit)
                             {
-                                await RemoveProduct(Id, code);
                                 SOLNERIO.Utilities.Utility.RefereshTokkenhit = false;
+                                await RemoveProduct(Id, code);
                                 return;
                             }
 
@@ -815,8 +815,8 @@ namespace SOLNERIO.ViewModels
                     {
                         if (SOLNERIO.Utilities.Utility.RefereshTokkenhit)
                         {
-                            await CheckPreferredOrDontPreferredData();
                             SOLNERIO.Utilities.Utility.RefereshTokkenhit = false;
+                            await CheckPreferredOrDontPreferredData();
                             return;
                         }
                     }
@@ -875,8 +875,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (SOLNERIO.Utilities.Utility.RefereshTokkenhit)
                             {
-                                await checkprefered(preferred);
                                 SOLNERIO.Utilities.Utility.RefereshTokkenhit = false;
+                                await checkprefered(preferred);
                                 return;
                             }
 
@@ -946,8 +946,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (SOLNERIO.Utilities.Utility.RefereshTokkenhit)
                             {
-                                await DontCheckedClick(preferred);
                                 SOLNERIO.Utilities.Utility.RefereshTokkenhit = false;
+                                await DontCheckedClick(preferred);
                                 return;
                             }
 
@@ -1012,8 +1012,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (SOLNERIO.Utilities.Utility.RefereshTokkenhit)
                             {
-                                await RemoveProductFromPreferedorNot(Id);
                                 SOLNERIO.Utilities.Utility.RefereshTokkenhit = false;
+                                await RemoveProductFromPreferedorNot(Id);
                                 return;
                             }
 

@@ -421,8 +421,8 @@ namespace SOLNERIO.ViewModels
                     {
                         if (Utility.RefereshTokkenhit)
                         {
-                            await SubscriptionBuyedd(orderid, productid, purchasetimeinunix, purchasestate, purchasetoken, quantity, isautorenewing, acknowleged, latitude, longitude, enddate);
                             Utility.RefereshTokkenhit = false;
+                            await SubscriptionBuyedd(orderid, productid, purchasetimeinunix, purchasestate, purchasetoken, quantity, isautorenewing, acknowleged, latitude, longitude, enddate);
                         }
                         else
                         {
@@ -487,8 +487,8 @@ namespace SOLNERIO.ViewModels
                     {
                         if (Utility.RefereshTokkenhit)
                         {
-                            await GetFreeTrail();
                             Utility.RefereshTokkenhit = false;
+                            await GetFreeTrail();
                         }
                         else
                         {

@@ -848,8 +848,8 @@ namespace SOLNERIO.ViewModels
                             {
                                 if (Utility.RefereshTokkenhit)
                                 {
-                                    await managerecord(skucodes);
                                     Utility.RefereshTokkenhit = false;
+                                    await managerecord(skucodes);
                                 }
                                 else
                                 {
@@ -999,8 +999,8 @@ namespace SOLNERIO.ViewModels
                             {
                                 if (Utility.RefereshTokkenhit)
                                 {
-                                    await relatedproducts(Sku, CategoryId);
                                     Utility.RefereshTokkenhit = false;
+                                    await relatedproducts(Sku, CategoryId);
                                 }
                                 else
                                 {
@@ -1068,8 +1068,8 @@ namespace SOLNERIO.ViewModels
                             {
                                 if (Utility.RefereshTokkenhit)
                                 {
-                                    await checkprefered();
                                     Utility.RefereshTokkenhit = false;
+                                    await checkprefered();
                                 }
                                 else
                                 {
@@ -1127,8 +1127,8 @@ namespace SOLNERIO.ViewModels
                         {
                                 if (Utility.RefereshTokkenhit)
                                 {
-                                    await DontCheckedClick();
                                     Utility.RefereshTokkenhit = false;
+                                    await DontCheckedClick();
                                 }
                                 else
                                 {
@@ -1207,8 +1207,8 @@ namespace SOLNERIO.ViewModels
                             {
                                 if (Utility.RefereshTokkenhit)
                                 {
-                                    await RemoveProductFromPreferedorNot(Id);
                                     Utility.RefereshTokkenhit = false;
+                                    await RemoveProductFromPreferedorNot(Id);
                                 }
                                 else
                                 {
@@ -1313,8 +1313,8 @@ namespace SOLNERIO.ViewModels
                             {
                                 if (Utility.RefereshTokkenhit)
                                 {
-                                    await CheckPreferredOrDontPreferredData();
                                     Utility.RefereshTokkenhit = false;
+                                    await CheckPreferredOrDontPreferredData();
                                 }
                             }
                         }
@@ -1473,8 +1473,8 @@ namespace SOLNERIO.ViewModels
                             {
                                 if (Utility.RefereshTokkenhit)
                                 {
-                                    await UploadMissingImage();
                                     Utility.RefereshTokkenhit = false;
+                                    await UploadMissingImage();
                                 }
                                 else
                                 {
@@ -1598,8 +1598,8 @@ namespace SOLNERIO.ViewModels
                             {
                                 if (Utility.RefereshTokkenhit)
                                 {
-                                    await FetchExistingList();
                                     Utility.RefereshTokkenhit = false;
+                                    await FetchExistingList();
                                 }
                             }
                         }
@@ -1695,8 +1695,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await SaveNewList(brand, parent, keyword, category, newlistname, list_id, add_Screen, upc);
                                 Utility.RefereshTokkenhit = false;
+                                await SaveNewList(brand, parent, keyword, category, newlistname, list_id, add_Screen, upc);
                             }
                             else
                             {
@@ -1760,8 +1760,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await ReplaceItem();
                                 Utility.RefereshTokkenhit = false;
+                                await ReplaceItem();
                             }
                             else
                             {
@@ -1850,8 +1850,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await ManageStoreSelection();
                                 Utility.RefereshTokkenhit = false;
+                                await ManageStoreSelection();
                             }
                             else
                             {

@@ -328,8 +328,8 @@ public class ValuesPackVM : BaseViewModel
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await ManageValuesPack();
                                 Utility.RefereshTokkenhit = false;
+                                await ManageValuesPack();
                             }
                             else
                             {
@@ -388,8 +388,8 @@ public class ValuesPackVM : BaseViewModel
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await SaveValuesPack();
                                 Utility.RefereshTokkenhit = false;
+                                await SaveValuesPack();
                             }
                             else
                             {

@@ -182,8 +182,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await GetLatestSuggestions();
                                 Utility.RefereshTokkenhit = false;
+                                await GetLatestSuggestions();
                             }
                             else
                             {
@@ -327,8 +327,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await SendOTP();
                                 Utility.RefereshTokkenhit = false;
+                                await SendOTP();
                             }
                             else
                             {

@@ -77,8 +77,8 @@ namespace SOLNERIO.ViewModels.PartialView
                     {
                         if (Utility.RefereshTokkenhit)
                         {
-                            await ReEditHeading();
                             Utility.RefereshTokkenhit = false;
+                            await ReEditHeading();
                         }
                         else
                         {

@@ -67,8 +67,8 @@ public class AddNotesByListVm : BaseViewModel
                     if (Utility.RefereshTokkenhit)
                     {
                         IsBusyTask = false;
-                        await SaveListNotes();
                         Utility.RefereshTokkenhit = false;
+                        await SaveListNotes();
                     }
                     else
                     {

@@ -504,8 +504,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await GetFavoriteLists();
                                 Utility.RefereshTokkenhit = false;
+                                await GetFavoriteLists();
                             }
                             else
                             {
@@ -571,8 +571,8 @@ namespace SOLNERIO.ViewModels
                         {
                             if (Utility.RefereshTokkenhit)
                             {
-                                await StoreFavouriteStores();
                                 Utility.RefereshTokkenhit = false;
+                                await StoreFavouriteStores();
                             }
                             else
                             {
