@@ -487,6 +487,9 @@ public class ValuesPackVM : BaseViewModel
             Vibrate();
 
             dragEvent = param as ValuesPackModel;
+            IsDragFromFirst = false;
+            IsDragFromSecond = false;
+            IsDragFromThird = false;
             IsBusyTask = false;
         });
     }

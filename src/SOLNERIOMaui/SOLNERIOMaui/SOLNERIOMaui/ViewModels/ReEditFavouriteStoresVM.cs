@@ -799,6 +799,7 @@ namespace SOLNERIO.ViewModels
                         IsBusyTask = true;
                         Vibrate();
                         dragEvent = param as FavoriteStoresModel;
+                        IsDragFromFirst = IsDragFromSecond = IsDragFromThird = IsDragFromFourth = IsDragFromFifth = IsDragFromSixth = false;
                     }
                     catch (Exception ex)
                     {
@@ -1989,6 +1990,7 @@ namespace SOLNERIO.ViewModels
                     IsBusyTask = true;
                     try
                     {
+                        if (FavouriteStoresList == null || BeDefaultFavouriteStoresList == null) { return; }
                         IsLoader = true;
                         switch (SortFlag)
                         {
