@@ -678,7 +678,7 @@ namespace SOLNERIO.ViewModels
                 if (CheckInternet())
                 {
                     IsLoader = true;
-                    var result = await amd.SaveNewList<SaveListResponseModel>(Utility.SaveNewList("\"" + brand + "\"", "\"" + parent + "\"", "\"" + keyword + "\"", "\"" + category + "\"", "\"" + newlistname + "\"", "\"" + list_id + "\"", "\"" + add_Screen + "\"", "\"" + Latitude.ToString() + "\"", "\"" + Longitude.ToString() + "\"", "\"" + upc + "\"")).ConfigureAwait(false);
+                    var result = await amd.SaveNewList<SaveListResponseModel>(Utility.SaveNewList("\"" + brand + "\"", "\"" + parent + "\"", "\"" + keyword + "\"", "\"" + category + "\"", JsonConvert.SerializeObject(newlistname ?? string.Empty), "\"" + list_id + "\"", "\"" + add_Screen + "\"", "\"" + Latitude.ToString() + "\"", "\"" + Longitude.ToString() + "\"", "\"" + upc + "\"")).ConfigureAwait(false);
                     if (result != null)
                     {
                         Utility.HideKeyboard();

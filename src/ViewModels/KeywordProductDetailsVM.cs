@@ -710,7 +710,7 @@ namespace SOLNERIO.ViewModels
                 if (CheckInternet())
                 {
                     IsLoader = true;
-                    SaveListResponseModel saveListResponseModel = await amd.SaveNewList<SaveListResponseModel>(Utility.SaveNewList("\"" + brand + "\"", "\"" + parent + "\"", "\"" + keyword + "\"", "\"" + category + "\"", "\"" + newlistname + "\"", "\"" + list_id + "\"", "\"" + add_Screen + "\"", "\"" + Latitude.ToString() + "\"", "\"" + Longitude.ToString() + "\"", "\"" + upc + "\"")).ConfigureAwait(false);
+                    SaveListResponseModel saveListResponseModel = await amd.SaveNewList<SaveListResponseModel>(Utility.SaveNewList("\"" + brand + "\"", "\"" + parent + "\"", "\"" + keyword + "\"", "\"" + category + "\"", JsonConvert.SerializeObject(newlistname ?? string.Empty), "\"" + list_id + "\"", "\"" + add_Screen + "\"", "\"" + Latitude.ToString() + "\"", "\"" + Longitude.ToString() + "\"", "\"" + upc + "\"")).ConfigureAwait(false);
                     if (saveListResponseModel != null)
                     {
                         Utility.HideKeyboard();

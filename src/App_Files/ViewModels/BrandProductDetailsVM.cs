@@ -11,6 +11,7 @@ using SOLNERIO.Resources;
 using SOLNERIO.Helper;
 using SOLNERIO.Models;
 using SOLNERIO.Models.ResponseModels;
+using Newtonsoft.Json;
 using SOLNERIO.Utilities;
 using SOLNERIO.Views;
 
@@ -1274,7 +1275,7 @@ namespace SOLNERIO.ViewModels
                 {
                     IsLoader = true;
                     var result = await amd.SaveNewList<SaveListResponseModel>(Utility.SaveNewList('"' + brand + '"', '"' + parent + '"', '"' + keyword + '"',
-                        '"' + category + '"', '"' + newlistname + '"', '"' + list_id + '"', '"' + add_Screen + '"',
+                        '"' + category + '"', JsonConvert.SerializeObject(newlistname ?? string.Empty), '"' + list_id + '"', '"' + add_Screen + '"',
                         '"' + Latitude.ToString() + '"', '"' + Longitude.ToString() + '"', '"' + upc + '"')).ConfigureAwait(false);
                     if (result != null)
                     {

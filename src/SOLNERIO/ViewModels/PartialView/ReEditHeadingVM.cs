@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using SOLNERIO.Models.ResponseModels;
 using SOLNERIO.Services;
 using SOLNERIO.Utilities;
@@ -58,7 +59,7 @@ namespace SOLNERIO.ViewModels.PartialView
             try
             {
                 string switchvalue = RdEditHeading.Trim();
-                ReEditheadingResponseModel reEditheadingResponseModel = await _client.ReEditHeading<ReEditheadingResponseModel>(Utility.ReEditheading(Listid.ToString() ?? "", "\"" + switchvalue + "\"")).ConfigureAwait(false);
+                ReEditheadingResponseModel reEditheadingResponseModel = await _client.ReEditHeading<ReEditheadingResponseModel>(Utility.ReEditheading(Listid.ToString() ?? "", JsonConvert.SerializeObject(switchvalue))).ConfigureAwait(false);
                 if (reEditheadingResponseModel != null)
                 {
                     if (reEditheadingResponseModel.Data != null)
