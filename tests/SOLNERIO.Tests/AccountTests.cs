@@ -62,11 +62,11 @@ namespace SOLNERIO.Tests
             var s = SendCode("bad@x");
             Assert.Contains("Please enter a valid email address.", s);
             Assert.DoesNotContain("mobile number", s);
-            Assert.StartsWith("EmailVerifyView", SendCode("acct-signup@example.com"));
+            Assert.StartsWith("EmailVerifyView", SendCode("acct-signup@example.info"));
             Do("tap Terms of Service");
             Do("tap here[2]");
             Assert.Equal(2, DeviceHost.OpenedAddresses.Count);
-            Assert.Matches("^[0-9]{4}$", Api.CodeFor("acct-signup@example.com"));
+            Assert.Matches("^[0-9]{4}$", Api.CodeFor("acct-signup@example.info"));
             Assert.NotEmpty(Database.DataBaseMethods.Instance.LatestSuggetion("", "parent"));
         }
 
@@ -123,6 +123,9 @@ namespace SOLNERIO.Tests
             Do("type ZipEntry 02139");
             Assert.Contains("Please select your gender.", Do("tap Continue"));
             Do("pick GenderPicker Female");
+            Assert.Contains("Please enter a valid zip code.", Do("type ZipEntry 0213a"));
+            Assert.DoesNotContain("error", Output.ToString());
+            Do("type ZipEntry 02139");
             Do("pick YearPicker 1985");
             Assert.StartsWith("ValuesPackView", Do("tap Continue"));
             Assert.Equal(2, Preferences.Get("PageFlow", 0));

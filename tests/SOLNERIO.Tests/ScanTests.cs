@@ -1,4 +1,6 @@
+using BarcodeScanner.Mobile;
 using Microsoft.Maui;
+using Microsoft.Maui.Controls;
 using Microsoft.Maui.Storage;
 using SOLNERIO.Api;
 using SOLNERIO.Database;
@@ -159,7 +161,27 @@ namespace SOLNERIO.Tests
             Do("tap Add to new list");
             Do("type entrybox Weekly");
             Assert.Contains("A list with this name already exists.", Do("tap Submit"));
+            Thread.Sleep(2100);
+            Do("tap Add to List");
+            Do("tap Add to new list");
+            Do("type entrybox 12\" Pizza Night");
+            Assert.Contains("List created and item added.", Do("tap Submit"));
+            Assert.Contains(c.Lists, l => l.Name == "12\" Pizza Night");
         }
+
+        [Fact]
+        public void BarcodeHeldInViewOpensOneResultPage()
+        {
+            Launch();
+            Do("tap Scan");
+            var camera = All(Host.TopPage).OfType<CameraView>().Single();
+            camera.Detect(Milk);
+            camera.Detect(Milk); // the next frame still sees it
+            Host.Settle();
+            Assert.Single(Application.Current.MainPage.Navigation.NavigationStack.OfType<SOLNERIO.Views.SuccessfullScanResultView>());
+        }
+
+        static IEnumerable<Element> All(Element e) => e.LogicalChildren.SelectMany(All).Prepend(e);
 
         [Fact]
         public void ScanReplacesListItem()
