@@ -783,7 +783,7 @@ public partial class SuccessfullScanResultView : ContentPage
         suggestionsList.SetBinding(BindableLayout.ItemsSourceProperty, "ItemsSourcesBinder");
         suggestionsList.SetBinding(VisualElement.IsVisibleProperty, "IsReplacementVisible");
         var suggestionTemplate = new DataTemplate();
-        suggestionTemplate.LoadTemplate = new dm { root = this }.LoadDataTemplate;
+        suggestionTemplate.LoadTemplate = new ReplacementSuggestionTemplate { root = this }.LoadDataTemplate;
         BindableLayout.SetItemTemplate(suggestionsList, suggestionTemplate);
         suggestionsGrid.Children.Add(suggestionsList);
 

@@ -4,7 +4,7 @@ using SOLNERIO.ViewModels;
 namespace SOLNERIO
 {
     // Builds a row of the scan result page's replacement suggestions (a RelateProductModel); tapping it shows that product.
-    public class dm
+    public class ReplacementSuggestionTemplate
     {
         public BindableObject root;
 
