@@ -272,9 +272,9 @@ namespace SOLNERIO.Utilities
             return query;
         }
 
-        public static string CheckDataExists(string Brand, string Parent)
+        public static string CheckDataExists(string Parent, string Brand)
         {
-            var query = "{" + $"preferencesValidate(brand:{Parent}, parent:{Brand})" +
+            var query = "{" + $"preferencesValidate(brand:{Brand}, parent:{Parent})" +
                 $"{{Records {{code,type,comment}}}}}}";
 
             return query;
