@@ -225,7 +225,7 @@ namespace SOLNERIO.ViewModels
                 IsBusyTask = true;
                 try
                 {
-                    if (Preferences.Get("PageFlow", 0) == 5)
+                    if (Preferences.Get("PageFlow", 0) == (int)Utility.PageFlow.Done)
                     {
                         await PushAsync(new ProfileView()).ConfigureAwait(false);
                         return;

@@ -1598,7 +1598,7 @@ public partial class CategoriesViewModel : BaseViewModel
         try
         {
             int value = Preferences.Get("PageFlow", 0);
-            if (value == 5)
+            if (value == (int)Utility.PageFlow.Done)
             {
                 await PushAsync(new ProfileView()).ConfigureAwait(false);
             }

@@ -1560,8 +1560,7 @@ public partial class CategoryProductDetailsVM : BaseViewModel
                     IsBusyTask = true;
                     try
                     {
-                        Int32 PageId = Preferences.Get("PageFlow", 0);
-                        if (Preferences.Get("PageFlow", 0) == 5)
+                        if (Preferences.Get("PageFlow", 0) == (int)Utility.PageFlow.Done)
                         {
                             await PushAsync(new ProfileView()).ConfigureAwait(false);
                         }

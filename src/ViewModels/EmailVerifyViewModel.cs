@@ -477,23 +477,23 @@ namespace SOLNERIO.ViewModels
                                         // Flows
                                         if (!isCustomerProfileFilled && !isValuePack && !isFavoriteStore && !is_subscribed)
                                         {
-                                            Preferences.Set("PageFlow", 1);
+                                            Preferences.Set("PageFlow", (int)Utility.PageFlow.Registration);
                                         }
                                         else if (isCustomerProfileFilled && !isValuePack && !isFavoriteStore && !is_subscribed)
                                         {
-                                            Preferences.Set("PageFlow", 2);
+                                            Preferences.Set("PageFlow", (int)Utility.PageFlow.ValuesPack);
                                         }
                                         else if (isCustomerProfileFilled && isValuePack && !isFavoriteStore && !is_subscribed)
                                         {
-                                            Preferences.Set("PageFlow", 3);
+                                            Preferences.Set("PageFlow", (int)Utility.PageFlow.FavouriteStores);
                                         }
                                         else if (isCustomerProfileFilled && isValuePack && isFavoriteStore && !is_subscribed)
                                         {
-                                            Preferences.Set("PageFlow", 4);
+                                            Preferences.Set("PageFlow", (int)Utility.PageFlow.Subscription);
                                         }
                                         else
                                         {
-                                            Preferences.Set("PageFlow", 5);
+                                            Preferences.Set("PageFlow", (int)Utility.PageFlow.Done);
                                         }
                                         ManageFlowAsync(is_subscribed);
                                         switch (response.Data.OtpVerifiCationLatest.Store_type)
@@ -536,7 +536,7 @@ namespace SOLNERIO.ViewModels
                                         Preferences.Set("MagicOTPFlag", response.Data.OtpVerifiCationLatest.Magicotp);
                                         Preferences.Set("AccessToken", response.Data.OtpVerifiCationLatest.Access_token);
                                         Utility.FreshInstallApplication = true;
-                                        Preferences.Set("PageFlow", 1);
+                                        Preferences.Set("PageFlow", (int)Utility.PageFlow.Registration);
                                         await GetVersionNumber();
                                         MainThread.BeginInvokeOnMainThread(async () =>
                                         {

@@ -276,7 +276,7 @@ namespace SOLNERIO.ViewModels
                     {
                         if (favoriteList.Data.SaveFavouriteStore != null && favoriteList.Data.SaveFavouriteStore.Code == 200)
                         {
-                            Preferences.Set("PageFlow", 4);
+                            Preferences.Set("PageFlow", (int)Utility.PageFlow.Subscription);
                             Preferences.Set("StoreSelection", "All Stores");
                             if (Preferences.Get("MagicOTPFlag", "0") == "0")
                             {
@@ -285,7 +285,7 @@ namespace SOLNERIO.ViewModels
                             else
                             {
                                 Utility.FreshInstallApplication = true;
-                                Preferences.Set("PageFlow", 5);
+                                Preferences.Set("PageFlow", (int)Utility.PageFlow.Done);
                                 PopToRootAsync();
                             }
                         }

@@ -959,8 +959,7 @@ namespace SOLNERIO.ViewModels
                                 return;
 
                             IsBusyTask = true;
-                            Preferences.Get("PageFlow", 0);
-                            if (Preferences.Get("PageFlow", 0) == 5)
+                            if (Preferences.Get("PageFlow", 0) == (int)Utility.PageFlow.Done)
                             {
                                 MainThread.BeginInvokeOnMainThread(async () =>
                                 {

@@ -1339,8 +1339,7 @@ namespace SOLNERIO.ViewModels
                     #region MyRegion
                     try
                     {
-                        var o = Preferences.Get("PageFlow", 0);
-                        if (Preferences.Get("PageFlow", 0) == 5)
+                        if (Preferences.Get("PageFlow", 0) == (int)Utility.PageFlow.Done)
                         {
                             await PushAsync(new ProfileView()).ConfigureAwait(false);
                         }

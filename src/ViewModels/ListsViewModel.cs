@@ -701,7 +701,7 @@ namespace SOLNERIO.ViewModels
                 {
                     if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                     {
-                            if (Preferences.Get("PageFlow", 0) == 5)
+                            if (Preferences.Get("PageFlow", 0) == (int)Utility.PageFlow.Done)
                             await PushAsync(new ProfileView()).ConfigureAwait(false);
                         else
                             await PushAsync(new SignUpView()).ConfigureAwait(false);

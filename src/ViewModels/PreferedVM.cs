@@ -1479,8 +1479,7 @@ namespace SOLNERIO.ViewModels
                     this.IsBusyTask = true;
                     if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                     {
-                        int flow = Preferences.Get("PageFlow", 0);
-                        if (Preferences.Get("PageFlow", 0) == 5)
+                        if (Preferences.Get("PageFlow", 0) == (int)SOLNERIO.Utilities.Utility.PageFlow.Done)
                         {
                             await PushAsync(new ProfileView()).ConfigureAwait(false);
                         }

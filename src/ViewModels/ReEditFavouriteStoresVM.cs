@@ -556,7 +556,7 @@ namespace SOLNERIO.ViewModels
                             {
                                 if (response.Data.SaveFavouriteStore.Code == 200)
                                 {
-                                    Preferences.Set("PageFlow", 5);
+                                    Preferences.Set("PageFlow", (int)Utility.PageFlow.Done);
                                     await Application.Current.MainPage.Navigation.PushAsync(new DashboatdScannerView()).ConfigureAwait(false);
                                 }
                                 else
@@ -687,7 +687,7 @@ namespace SOLNERIO.ViewModels
                         if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                         {
                             int pageFlow = Preferences.Get("PageFlow", 0);
-                            if (pageFlow == 5)
+                            if (pageFlow == (int)Utility.PageFlow.Done)
                             {
                                 await PushAsync(new ProfileView()).ConfigureAwait(false);
                             }

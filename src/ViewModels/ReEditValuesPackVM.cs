@@ -945,9 +945,7 @@ namespace SOLNERIO.ViewModels
                         if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                         {
 
-                            var SavedPageFlow = Preferences.Get("PageFlow", 0);
-
-                            if (Preferences.Get("PageFlow", 0) == 5)
+                            if (Preferences.Get("PageFlow", 0) == (int)Utility.PageFlow.Done)
                             {
                                 await PushAsync(new ProfileView()).ConfigureAwait(false);
                             }

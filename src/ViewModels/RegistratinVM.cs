@@ -455,7 +455,7 @@ namespace SOLNERIO.ViewModels
                                 {
                                     case 200:
                                         {
-                                            Preferences.Set("PageFlow", 2);
+                                            Preferences.Set("PageFlow", (int)Utilities.Utility.PageFlow.ValuesPack);
                                             MainThread.BeginInvokeOnMainThread(async () => {
                                                 await PushAsync(new Views.ValuesPackView()).ConfigureAwait(false);
                                             });

@@ -309,7 +309,7 @@ namespace SOLNERIO.ViewModels
                     else
                     {
                         Preferences.Set("IsSubscribed", true);
-                        Preferences.Set("PageFlow", 5);
+                        Preferences.Set("PageFlow", (int)Utility.PageFlow.Done);
                         MainThread.BeginInvokeOnMainThread(() =>
                         {
                             Utility.FreshInstallApplication = true;
@@ -375,7 +375,7 @@ namespace SOLNERIO.ViewModels
 
                         await SubscriptionBuyedd(purchase.Id, purchase.ProductId, purchase.TransactionDateUtc.ToString("yyyy-MM-dd HH:mm:ss"), "Active", purchase.PurchaseToken, purchase.Quantity, purchase.AutoRenewing.ToString().ToLower(), purchase.IsAcknowledged.ToString().ToLower(), Latitude, Longitude, date);
 
-                        Preferences.Set("PageFlow", 5);
+                        Preferences.Set("PageFlow", (int)Utility.PageFlow.Done);
 
                         MainThread.BeginInvokeOnMainThread(() =>
                         {
@@ -464,7 +464,7 @@ namespace SOLNERIO.ViewModels
                             Preferences.Set("HasPurchasedSub", true);
                             Preferences.Set("IsSubscribed", true);
 
-                            Preferences.Set("PageFlow", 5);
+                            Preferences.Set("PageFlow", (int)Utility.PageFlow.Done);
                             Utility.FreshInstallApplication = true;
                             Utility.NewUserFreeTrailPopMessage = true;
                             PopToRootAsync();
@@ -472,7 +472,7 @@ namespace SOLNERIO.ViewModels
                         else if (data.Data.ActiveTrailSubscription.Code == 206)
                         {
                             Preferences.Set("IsSubscribed", false);
-                            Preferences.Set("PageFlow", 5);
+                            Preferences.Set("PageFlow", (int)Utility.PageFlow.Done);
                             Utility.FreshInstallApplication = true;
                             PopToRootAsync();
                         }

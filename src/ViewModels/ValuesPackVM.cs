@@ -375,7 +375,7 @@ public class ValuesPackVM : BaseViewModel
                         {
                             if (res.Data.CreateValuePack.Code == 200)
                             {
-                                Preferences.Set("PageFlow", 3);
+                                Preferences.Set("PageFlow", (int)Utility.PageFlow.FavouriteStores);
                                 isValuesSaved = true;
                             }
                             else
