@@ -18,7 +18,7 @@ namespace SOLNERIO.Services
             {
                 ServiceHelpers.ServiceInstance.ProcessSearchResult(graphResult);
             }
-            return (SearchRespnseModel)graphResult;
+            return graphResult;
 
         }
 
@@ -27,48 +27,42 @@ namespace SOLNERIO.Services
         #region CompanySearchQuery
         public async Task<FilterSearchResponseModel> CompanySearchQuery<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<FilterSearchResponseModel>(query, "https://api.scanner.example/graphql");
-            return (FilterSearchResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<FilterSearchResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region KeywordSearchQuery
         public async Task<KeywordSearchResponseModel> KeywordSearchQuery<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<KeywordSearchResponseModel>(query, "https://api.scanner.example/graphql");
-            return (KeywordSearchResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<KeywordSearchResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region ScanQuery
         public async Task<SuccessfulScanResponseModel> ScanQuery<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SuccessfulScanResponseModel>(query, "https://api.scanner.example/graphql");
-            return (SuccessfulScanResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SuccessfulScanResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Relatedproducts
         public async Task<RelatedProductResponseModel> RelatedProductsQuery<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<RelatedProductResponseModel>(query, "https://api.scanner.example/graphql");
-            return (RelatedProductResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<RelatedProductResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Save prefered list
         public async Task<SavePreferedListModel> SavePreferedList<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SavePreferedListModel>(query, "https://api.scanner.example/graphql");
-            return (SavePreferedListModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SavePreferedListModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Validation before storing data
         public async Task<DataExistsResponseModel> CheckDataExistOrNot<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<DataExistsResponseModel>(query, "https://api.scanner.example/graphql");
-            return (DataExistsResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<DataExistsResponseModel>(query, "https://api.scanner.example/graphql");
         }
 
 
@@ -77,8 +71,7 @@ namespace SOLNERIO.Services
         #region Store History
         public async Task<StoreHistoryResponseModel> StoreHistory<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<StoreHistoryResponseModel>(query, "https://api.scanner.example/graphql");
-            return (StoreHistoryResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<StoreHistoryResponseModel>(query, "https://api.scanner.example/graphql");
         }
 
 
@@ -87,8 +80,7 @@ namespace SOLNERIO.Services
         #region Registration
         public async Task<UserRegistrationResponseModel> UserRegistration<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<UserRegistrationResponseModel>(query, "https://api.scanner.example/graphql");
-            return (UserRegistrationResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<UserRegistrationResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
@@ -96,8 +88,7 @@ namespace SOLNERIO.Services
 
         public async Task<GenerateOTPResponseModel> GenerateOTP(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<GenerateOTPResponseModel>(query, "https://api.scanner.example/graphql");
-            return (GenerateOTPResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<GenerateOTPResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
@@ -110,287 +101,252 @@ namespace SOLNERIO.Services
             {
                 graphResult.Data.OtpVerifiCationLatest.Access_token = string.Empty;
             }
-            return (ValidateGeneratedOTPResponseModel)graphResult;
+            return graphResult;
         }
         #endregion
 
         #region Save Value Pack
         public async Task<ValuesPackResponseModel> SaveValuesPacks<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ValuesPackResponseModel>(query, "https://api.scanner.example/graphql");
-            return (ValuesPackResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ValuesPackResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Get Value Pack
         public async Task<GetValuesPackResponseModel> ValuesPackList<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<GetValuesPackResponseModel>(query, "https://api.scanner.example/graphql");
-            return (GetValuesPackResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<GetValuesPackResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region PreferredOrDontPreferred
         public async Task<PreferredListResponseModel> PreferredOrDontPreferred<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<PreferredListResponseModel>(query, "https://api.scanner.example/graphql");
-            return (PreferredListResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<PreferredListResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Remove Product
         public async Task<RemoveProductResponseModel> RemoveProducts<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<RemoveProductResponseModel>(query, "https://api.scanner.example/graphql");
-            return (RemoveProductResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<RemoveProductResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Remove Product From Preferred or Not Preferred
         public async Task<RemoveFromPreferedornotResponseModel> RemoveProductsFromPreferedorNot<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<RemoveFromPreferedornotResponseModel>(query, "https://api.scanner.example/graphql");
-            return (RemoveFromPreferedornotResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<RemoveFromPreferedornotResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Image Upload
         public async Task<ImageUploadResponseModel> UploadImage<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ImageUploadResponseModel>(query, "https://api.scanner.example/graphql");
-            return (ImageUploadResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ImageUploadResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Favourite Stores
         public async Task<FavouriteStoresListResponseModel> GetFavouriteLists<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<FavouriteStoresListResponseModel>(query, "https://api.scanner.example/graphql");
-            return (FavouriteStoresListResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<FavouriteStoresListResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region store favourite list
         public async Task<StoreFavouriteStoresResponseModel> StoreFavouriteList<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<StoreFavouriteStoresResponseModel>(query, "https://api.scanner.example/graphql");
-            return (StoreFavouriteStoresResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<StoreFavouriteStoresResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region History Model
         public async Task<ScannedHistoryResponseModel> History<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ScannedHistoryResponseModel>(query, "https://api.scanner.example/graphql");
-            return (ScannedHistoryResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ScannedHistoryResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region ParentSuggestions
         public async Task<ProductDetailsResponseModel> ParentSuggestions<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ProductDetailsResponseModel>(query, "https://api.scanner.example/graphql");
-            return (ProductDetailsResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ProductDetailsResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Brand Suggestions
         public async Task<BrandProductDetailsResponseModel> BrandSuggestions<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<BrandProductDetailsResponseModel>(query, "https://api.scanner.example/graphql");
-            return (BrandProductDetailsResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<BrandProductDetailsResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Category Suggestions
         public async Task<CategorySuggestionsResponseModel> CategorySuggestions<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<CategorySuggestionsResponseModel>(query, "https://api.scanner.example/graphql");
-            return (CategorySuggestionsResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<CategorySuggestionsResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Keyword Suggestions
         public async Task<KeywordSuggestionResponseMode> KeywordSuggestions<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<KeywordSuggestionResponseMode>(query, "https://api.scanner.example/graphql");
-            return (KeywordSuggestionResponseMode)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<KeywordSuggestionResponseMode>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region create new List
         public async Task<CreateNewListResponseModel> CreateNewList<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<CreateNewListResponseModel>(query, "https://api.scanner.example/graphql");
-            return (CreateNewListResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<CreateNewListResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Fetch Saved List Of User
         public async Task<FetchSavedListResponseModel> FetcheSavedList<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<FetchSavedListResponseModel>(query, "https://api.scanner.example/graphql");
-            return (FetchSavedListResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<FetchSavedListResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Save Favourite Store
         public async Task<SaveFavouriteStoreResponseModel> SaveFavouriteStore<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SaveFavouriteStoreResponseModel>(query, "https://api.scanner.example/graphql");
-            return (SaveFavouriteStoreResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SaveFavouriteStoreResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Re Edit Header
         public async Task<ReEditheadingResponseModel> ReEditHeading<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ReEditheadingResponseModel>(query, "https://api.scanner.example/graphql");
-            return (ReEditheadingResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ReEditheadingResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Get User Profile Data
         public async Task<GetUserProfileResponseModel> GetUserProfileData<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<GetUserProfileResponseModel>(query, "https://api.scanner.example/graphql");
-            return (GetUserProfileResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<GetUserProfileResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Get Generic All Suggestions
         public async Task<SuggestionsResponseModel> GetSuggestions<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SuggestionsResponseModel>(query, "https://api.scanner.example/graphql");
-            return (SuggestionsResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SuggestionsResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region FetchSavedListService
         public async Task<SavedListDataResponseModel> FetchSavedListService<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SavedListDataResponseModel>(query, "https://api.scanner.example/graphql");
-            return (SavedListDataResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SavedListDataResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Remove Product List
         public async Task<RemoveProductListResponseModel> RemoveProductList<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<RemoveProductListResponseModel>(query, "https://api.scanner.example/graphql");
-            return (RemoveProductListResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<RemoveProductListResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Save New List
         public async Task<SaveListResponseModel> SaveNewList<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SaveListResponseModel>(query, "https://api.scanner.example/graphql");
-            return (SaveListResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SaveListResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Remove List
         public async Task<RemoveListResponseModel> RemoveList<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<RemoveListResponseModel>(query, "https://api.scanner.example/graphql");
-            return (RemoveListResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<RemoveListResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Save Notes
         public async Task<SaveNotesResponseModel> SaveNotes<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SaveNotesResponseModel>(query, "https://api.scanner.example/graphql");
-            return (SaveNotesResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SaveNotesResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Replace Item
         public async Task<ReplaceItemResponseModel> ReplaceItem<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ReplaceItemResponseModel>(query, "https://api.scanner.example/graphql");
-            return (ReplaceItemResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ReplaceItemResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Buy Subscription
         public async Task<SubscriptionStatusResponseModel> BuySubscription<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SubscriptionStatusResponseModel>(query, "https://api.scanner.example/graphql");
-            return (SubscriptionStatusResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SubscriptionStatusResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Update Subscriber
         public async Task<UpdateSubscriberResponseModel> UpdateSubscriber<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<UpdateSubscriberResponseModel>(query, "https://api.scanner.example/graphql");
-            return (UpdateSubscriberResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<UpdateSubscriberResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Get Master Suggestions
         public async Task<MasterSuggestionResponseModel> GetMasterSuggestion<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<MasterSuggestionResponseModel>(query, "https://api.scanner.example/graphql");
-            return (MasterSuggestionResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<MasterSuggestionResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Checked Items
         public async Task<CheckedItemsResponseModel> CheckedItems<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<CheckedItemsResponseModel>(query, "https://api.scanner.example/graphql");
-            return (CheckedItemsResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<CheckedItemsResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Delete Account
         public async Task<DeleteAccountResponseModel> DeleteAccount<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<DeleteAccountResponseModel>(query, "https://api.scanner.example/graphql");
-            return (DeleteAccountResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<DeleteAccountResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Update OS and Package Id
         public async Task<UpdateOSAndSubscription> UpdateOsandSubscription<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<UpdateOSAndSubscription>(query, "https://api.scanner.example/graphql");
-            return (UpdateOSAndSubscription)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<UpdateOSAndSubscription>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Get Preferred Data
         public async Task<PreferredVScoreResponseModel> GetPrefereedData<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<PreferredVScoreResponseModel>(query, "https://api.scanner.example/graphql");
-            return (PreferredVScoreResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<PreferredVScoreResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Send OTP
         public async Task<SendOtpResponseModel> SendOTPData<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SendOtpResponseModel>(query, "https://api.scanner.example/graphql");
-            return (SendOtpResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SendOtpResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Validate email
         public async Task<ValidateGeneratedOTPResponseModel> OTPValidatewithemail<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ValidateGeneratedOTPResponseModel>(query, "https://api.scanner.example/graphql");
-            return (ValidateGeneratedOTPResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ValidateGeneratedOTPResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Store version number
         public async Task<StoreVersionResponseModel> StoreVersionNumber<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<StoreVersionResponseModel>(query, "https://api.scanner.example/graphql");
-            return (StoreVersionResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<StoreVersionResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
@@ -398,8 +354,7 @@ namespace SOLNERIO.Services
 
         public async Task<SubscriptionAvailFromAdmin> GetSubscriptionFromAdmin<T>(string query)
         {
-            var graphResult= await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SubscriptionAvailFromAdmin>(query, "https://api.scanner.example/graphql");
-            return (SubscriptionAvailFromAdmin)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SubscriptionAvailFromAdmin>(query, "https://api.scanner.example/graphql");
         }
 
 
@@ -408,38 +363,33 @@ namespace SOLNERIO.Services
         #region get free subscription for new user
         public async Task<FreeSubscriptionForNewUser> GetFreeSubscriptionforNewUser<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<FreeSubscriptionForNewUser>(query, "https://api.scanner.example/graphql");
-            return (FreeSubscriptionForNewUser)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<FreeSubscriptionForNewUser>(query, "https://api.scanner.example/graphql");
         }
         #endregion get free subscription for new user
 
         #region save user time
         public async Task<SaveUserTimeResponseModel> SaveUserTime<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SaveUserTimeResponseModel>(query, "https://api.scanner.example/graphql");
-            return (SaveUserTimeResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<SaveUserTimeResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
 
         #region Get Latest Suggestion
         public async Task<GetLatestSuggestionsResponseModel> GetLatestSuggestionWithoutTokken<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<GetLatestSuggestionsResponseModel>(query, "https://api.scanner.example/graphql");
-            return (GetLatestSuggestionsResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<GetLatestSuggestionsResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
         #region Contactus API
         public async Task<ContactUSResponseModel> ContactUSAPIService<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ContactUSResponseModel>(query, "https://api.scanner.example/graphql");
-            return (ContactUSResponseModel)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<ContactUSResponseModel>(query, "https://api.scanner.example/graphql");
         }
         #endregion
         #region Detail Category API
         public async Task<DetailCategoryResponse> DetailCategoryAPIService<T>(string query)
         {
-            var graphResult = await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<DetailCategoryResponse>(query, "https://api.scanner.example/graphql");
-            return (DetailCategoryResponse)graphResult;
+            return await ServiceHelpers.ServiceInstance.ExecuteQueryAsync<DetailCategoryResponse>(query, "https://api.scanner.example/graphql");
         }
         #endregion
     }
