@@ -799,12 +799,11 @@ namespace SOLNERIO.ViewModels
             {
                 return searchCommand = new Microsoft.Maui.Controls.Command(async () =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                            return;
-
-                        IsBusyTask = true;
 
                         if (!string.IsNullOrEmpty(SearchText))
                         {
@@ -998,12 +997,11 @@ namespace SOLNERIO.ViewModels
             {
                 return openFavouriteStoreList = new Microsoft.Maui.Controls.Command(async () =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                            return;
-
-                        IsBusyTask = true;
 
                         await GetFavoriteLists().ConfigureAwait(false);
                         IsSelectFavouriteStores = true;
@@ -1060,13 +1058,12 @@ namespace SOLNERIO.ViewModels
             {
                 return commandOpenSearch = new Microsoft.Maui.Controls.Command(async (param) =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
                         IsLoader = true;
-                        if (IsBusyTask)
-                            return;
-
-                        IsBusyTask = true;
 
                         var details = param as OpenSearchModel;
                         if (details != null)
@@ -1264,12 +1261,11 @@ namespace SOLNERIO.ViewModels
             {
                 return commandSaveSelection = new Microsoft.Maui.Controls.Command(async () =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                            return;
-
-                        IsBusyTask = true;
                         if (SelectNormalCircle == AppResource.GreenCheckIcon && SelectedStoress != AppResource.SelectOneStore)
                         {
                             await ManageStoreSelection();
@@ -1562,12 +1558,11 @@ namespace SOLNERIO.ViewModels
             {
                 return suggestionsTapCommand = new Microsoft.Maui.Controls.Command(async (param) =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                            return;
-
-                        IsBusyTask = true;
 
                         var textdata = param as SuggestionsModel;
                         if (textdata != null)

@@ -993,11 +993,11 @@ namespace SOLNERIO.ViewModels
             {
                 return cMDRegistration = new Command(async () =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                            return;
-                        IsBusyTask = true;
                         if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                         {
                               
@@ -1129,11 +1129,11 @@ namespace SOLNERIO.ViewModels
             {
                 return commandActive = new Command(async (param) =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                            return;
-                        IsBusyTask = true;
                         KidsWeeklyDataModel assignedSavedModel = (KidsWeeklyDataModel)param;
                         if (assignedSavedModel != null && DetailSavedDataList != null && DetailSavedDataList.Count > 0)
                         {
@@ -1172,11 +1172,11 @@ namespace SOLNERIO.ViewModels
             {
                 return commandEditHeading = new Command(async () =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                            return;
-                        IsBusyTask = true;
 
                         await MopupService.Instance.PushAsync(new ReEditHeadingView(OptionScheduleRecurring, HeadingText, Listid));
                     }
@@ -1267,11 +1267,11 @@ namespace SOLNERIO.ViewModels
             {
                 return commandSaveSelection = new Command(async () =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                            return;
-                        IsBusyTask = true;
                         if (SelectNormalCircle == AppResource.GreenCheckIcon && SelectedStoress != AppResource.SelectOneStore)
                         {
                             await ManageStoreSelection();
@@ -1305,11 +1305,11 @@ namespace SOLNERIO.ViewModels
             {
                 return removeAssignedProduct = new Command(async (param) =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                            return;
-                        IsBusyTask = true;
                         if (param is not null)
                         {
                             await RemoveProduct(Convert.ToInt32(param)).ConfigureAwait(true);
@@ -1336,11 +1336,11 @@ namespace SOLNERIO.ViewModels
             {
                 return removeUnAssignedProduct = new Command(async (param) =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                            return;
-                        IsBusyTask = true;
                         if (param is not null)
                         {
                             await RemoveProduct(Convert.ToInt32(param)).ConfigureAwait(true);
@@ -1396,11 +1396,11 @@ namespace SOLNERIO.ViewModels
                 return commandNotes = new Command<object>(async (param) =>
                 {
                     
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                            return;
-                        IsBusyTask = true;
 
                         
 
@@ -1452,11 +1452,11 @@ namespace SOLNERIO.ViewModels
             {
                 return commandReplace = new Command<object>(async (param) =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                            return;
-                        IsBusyTask = true;
                         KidsWeeklyDataModel model = param as KidsWeeklyDataModel;
 
                         

@@ -664,11 +664,11 @@ namespace SOLNERIO.ViewModels
         {
             get => new Command(async () =>
             {
+                if (IsBusyTask)
+                    return;
+                IsBusyTask = true;
                 try
                 {
-                    if (IsBusyTask)
-                        return;
-                    IsBusyTask = true;
                     if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                         await Application.Current.MainPage.Navigation.PushAsync(new DashboatdScannerView()).ConfigureAwait(false);
                     else
@@ -959,11 +959,11 @@ namespace SOLNERIO.ViewModels
         {
             get => new Command(async () =>
             {
+                if (IsBusyTask)
+                    return;
+                IsBusyTask = true;
                 try
                 {
-                    if (IsBusyTask)
-                        return;
-                    IsBusyTask = true;
                     if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                     {
 
@@ -1047,11 +1047,11 @@ namespace SOLNERIO.ViewModels
             {
                 return new Command(async param =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                            return;
-                        IsBusyTask = true;
                         var savedListStorage = param;
                         if (savedListStorage != null)
                         {
@@ -1074,11 +1074,11 @@ namespace SOLNERIO.ViewModels
         {
             get => new Command(async () =>
             {
+                if (IsBusyTask)
+                    return;
+                IsBusyTask = true;
                 try
                 {
-                    if (IsBusyTask)
-                        return;
-                    IsBusyTask = true;
 
                     var lastListId = Preferences.Get("LastListId", 0);
 

@@ -457,11 +457,11 @@ namespace SOLNERIO.ViewModels
             {
                 return commandReEditValuePack = new Command(async(param) =>
                 {
+                    if (IsBusyTask)
+                    { return; }
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                        { return; }
-                        IsBusyTask = true;
 
                         if (param is ObservableCollection<SelectedValuesPackModel> selectedValuesPackModels)
                         {
@@ -489,11 +489,11 @@ namespace SOLNERIO.ViewModels
             {
                 return commandReEditFavouriteStore = new Command(async(param) =>
                 {
+                    if (IsBusyTask)
+                    { return; }
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                        { return; }
-                        IsBusyTask = true;
 
                         if (param is ObservableCollection<SelectedFavouriteStores> selectedFavouriteStores)
                         {
@@ -549,11 +549,11 @@ namespace SOLNERIO.ViewModels
             {
                 return commandRestoreSubscription = new Command(async() =>
                 {
+                    if (IsBusyTask)
+                    { return; }
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                        { return; }
-                        IsBusyTask = true;
 
                         _ = Convert.ToDateTime(Preferences.Get("SubExpirationDate", "defultvalue"));
                         _ = Preferences.Get("IsSubscribed", false);
@@ -583,11 +583,11 @@ namespace SOLNERIO.ViewModels
             {
                 return commandCart = new Command(async() =>
                 {
+                    if (IsBusyTask)
+                    { return; }
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                        { return; }
-                        IsBusyTask = true;
 
                         if (Preferences.Get("LastListId", 0) != 0)
                         {
@@ -674,11 +674,11 @@ namespace SOLNERIO.ViewModels
             {
                 return commandDeleteAccount = new Command(async() =>
                 {
+                    if (IsBusyTask)
+                    { return; }
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                        { return; }
-                        IsBusyTask = true;
                         
                         if (await Application.Current.MainPage.DisplayAlert("Alert", "Are you sure you want to delete your account?", "Yes", "No"))
                         {

@@ -640,13 +640,13 @@ namespace SOLNERIO.ViewModels
             {
                 return cMDHome = new Command(async () =>
                 {
+                    if (IsBusyTask)
+                    {
+                        return;
+                    }
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                        {
-                            return;
-                        }
-                        IsBusyTask = true;
                         if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                         {
                             await Application.Current.MainPage.Navigation.PopAsync().ConfigureAwait(false);
@@ -677,13 +677,13 @@ namespace SOLNERIO.ViewModels
             {
                 return cMDRegister = new Command(async () =>
                 {
+                    if (IsBusyTask)
+                    {
+                        return;
+                    }
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                        {
-                            return;
-                        }
-                        IsBusyTask = true;
                         if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                         {
                             int pageFlow = Preferences.Get("PageFlow", 0);

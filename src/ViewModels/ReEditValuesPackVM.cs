@@ -403,13 +403,13 @@ namespace SOLNERIO.ViewModels
             {
                 return commandFavoriteStores = new Command(async () =>
                 {
+                    if (IsBusyTask)
+                    {
+                        return;
+                    }
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                        {
-                            return;
-                        }
-                        IsBusyTask = true;
                         if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                         {
                             await CheckValuesPack().ConfigureAwait(false);
@@ -868,14 +868,13 @@ namespace SOLNERIO.ViewModels
             {
                 return commandOk = new Command(async () =>
                 {
+                    if (IsBusyTask)
+                    {
+                        return;
+                    }
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                        {
-                            return;
-                        }
-
-                        IsBusyTask = true;
                         IsAlertOk = false;
                         DisplayAlertOkMessage = string.Empty;
 
@@ -935,13 +934,13 @@ namespace SOLNERIO.ViewModels
             {
                 return cMDRegister = new Command(async () =>
                 {
+                    if (IsBusyTask)
+                    {
+                        return;
+                    }
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask)
-                        {
-                            return;
-                        }
-                        IsBusyTask = true;
                         if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                         {
 

@@ -314,13 +314,13 @@ namespace SOLNERIO.ViewModels
 
                 return cMDRegister = new Command(async () =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
                         if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                         {
-                            if (IsBusyTask)
-                                return;
-                            IsBusyTask = true;
                             var source = Preferences.Get("PageFlow", (int)PageFlow.OptionIn);
 
                             if (source == (int)PageFlow.MyProfile)
@@ -361,15 +361,15 @@ namespace SOLNERIO.ViewModels
             {
                 return commandContinue = new Command(async () =>
                 {
+                    if (IsBusyTask)
+                        return;
+                    IsBusyTask = true;
                     try
                     {
 
 
                         if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                         {
-                            if (IsBusyTask)
-                                return;
-                            IsBusyTask = true;
                             IsLoader = true;
 
                             if (IsPremiumSelected)

@@ -2011,10 +2011,10 @@ namespace SOLNERIO.ViewModels
             {
                 return cMDCheckedClick = new Command(async () =>
                 {
+                    if (IsBusyTask) return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask) return;
-                        IsBusyTask = true;
                         if (Preferences.Get("IsSubscribed", false))
                         {
                             if (PreferedOrDontPreferedFlag == (int)Utility.SetStatus.Dontprefered ||
@@ -2053,10 +2053,10 @@ namespace SOLNERIO.ViewModels
             {
                 return cMDDontPrefered = new Command(async () =>
                 {
+                    if (IsBusyTask) return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask) return;
-                        IsBusyTask = true;
                         if (Preferences.Get("IsSubscribed", false))
                         {
                             if (PreferedOrDontPreferedFlag == (int)Utility.SetStatus.Prefered ||
@@ -2149,10 +2149,10 @@ namespace SOLNERIO.ViewModels
             {
                 return cMDReplacementSuggestions = new Command(async (e) =>
                 {
+                    if (IsBusyTask) return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask) return;
-                        IsBusyTask = true;
                         var selectedRelatedProduct = e as RelateProductModel;
                         await RelatedProductTapped(selectedRelatedProduct);
                     }
@@ -2282,10 +2282,10 @@ namespace SOLNERIO.ViewModels
             {
                 return imageUploadCommand = new Command(async () =>
                 {
+                    if (IsBusyTask) return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask) return;
-                        IsBusyTask = true;
                         await UploadMissingImage();
                     }
                     catch (Exception ex)
@@ -2511,10 +2511,10 @@ namespace SOLNERIO.ViewModels
             {
                 return commandSaveSelection = new Command(async () =>
                 {
+                    if (IsBusyTask) return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask) return;
-                        IsBusyTask = true;
 
                         if (SelectNormalCircle == AppResource.GreenCheckIcon && SelectedStoress != AppResource.SelectOneStore)
                         {
@@ -2548,11 +2548,11 @@ namespace SOLNERIO.ViewModels
             {
                 return commandListTap = new Command(async param =>
                 {
+                    if (IsBusyTask) return;
+                    IsBusyTask = true;
                     try
                     {
 
-                        if (IsBusyTask) return;
-                        IsBusyTask = true;
                         var existingData = param as ExistingListModel;
                         ListName = existingData.Name;
                         if (existingData != null)
@@ -2584,10 +2584,10 @@ namespace SOLNERIO.ViewModels
             {
                 return commandSubmit = new Command(async () =>
                 {
+                    if (IsBusyTask) return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask) return;
-                        IsBusyTask = true;
                         if (!Addtolistflag)
                         {
                             MasterListId = 0;
@@ -2745,10 +2745,10 @@ namespace SOLNERIO.ViewModels
             {
                 return commandAddtoList = new Command(async () =>
                 {
+                    if (IsBusyTask) return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask) return;
-                        IsBusyTask = true;
                         if (ExistingListSource.Count > 0)
                             IsExistingDataListVisible = true;
                         else
@@ -2841,10 +2841,10 @@ namespace SOLNERIO.ViewModels
             {
                 return commandCart = new Command(async () =>
                 {
+                    if (IsBusyTask) return;
+                    IsBusyTask = true;
                     try
                     {
-                        if (IsBusyTask) return;
-                        IsBusyTask = true;
                         if (Preferences.Get("LastListId", 0) != 0)
                             await PushAsync(new KidsWeeklyList(Preferences.Get("LastSavedListText", string.Empty), Preferences.Get("LastListId", 0)));
                     }

@@ -167,6 +167,16 @@ namespace SOLNERIO.Tests
             Do("type entrybox 12\" Pizza Night");
             Assert.Contains("List created and item added.", Do("tap Submit"));
             Assert.Contains(c.Lists, l => l.Name == "12\" Pizza Night");
+            Thread.Sleep(2100);
+            Do("tap Add to List");
+            Do("tap Add to new list");
+            Do("type entrybox Soup");
+            var vm = (SOLNERIO.ViewModels.SuccessfulScanResultVM)Host.TopPage.BindingContext;
+            var said = new List<string>();
+            vm.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(vm.ItemAddToListSavedMessage)) said.Add(vm.ItemAddToListSavedMessage); };
+            for (var i = 0; i < 3; i++) vm.CommandSubmit.Execute(null); // three quick taps before the first answer
+            Host.Settle();
+            Assert.Equal(new[] { "List created and item added." }, said);
         }
 
         [Fact]

@@ -386,13 +386,13 @@ namespace SOLNERIO.ViewModels.PartialView
         private Command cMDBackButton;
         public Command CMDBackButton => cMDBackButton ?? (cMDBackButton = new Command(async () =>
         {
+            if (IsBusyTask)
+                return;
+            IsBusyTask = true;
             try
             {
                 if (Microsoft.Maui.Networking.Connectivity.NetworkAccess == Microsoft.Maui.Networking.NetworkAccess.Internet)
                 {
-                    if (IsBusyTask)
-                        return;
-                    IsBusyTask = true;
 
                     await Application.Current.MainPage.Navigation.PopAsync().ConfigureAwait(false);
                 }
@@ -415,13 +415,13 @@ namespace SOLNERIO.ViewModels.PartialView
         private Command cMDHome;
         public Command CMDHome => cMDHome ?? (cMDHome = new Command(async () =>
         {
+            if (IsBusyTask)
+                return;
+            IsBusyTask = true;
             try
             {
                 if (Microsoft.Maui.Networking.Connectivity.NetworkAccess == Microsoft.Maui.Networking.NetworkAccess.Internet)
                 {
-                    if (IsBusyTask)
-                        return;
-                    IsBusyTask = true;
 
                     await Application.Current.MainPage.Navigation.PopAsync().ConfigureAwait(false);
                 }

@@ -158,11 +158,11 @@ namespace SOLNERIO.ViewModels.PartialView
 
         public Command CameraCommand => new Command(async () =>
         {
+            if (IsBusyTask)
+                return;
+            IsBusyTask = true;
             try
             {
-                if (IsBusyTask)
-                    return;
-                IsBusyTask = true;
 
                 await ManageImageUpload();
             }
