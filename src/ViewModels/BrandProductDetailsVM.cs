@@ -1477,6 +1477,7 @@ namespace SOLNERIO.ViewModels
                             IsNoSuggestionVisble = true;
                             if (Utility.RefereshTokkenhit)
                             {
+                                Utility.RefereshTokkenhit = false;
                                 await ManageSuggestions(ParentId, Type, currentpage, pagesize);
                             }
                             else
