@@ -81,9 +81,9 @@ namespace SOLNERIO
             return builder.Build();
         }
 
+#if ANDROID
         private static void PlatformViewOnTextChanged(object? sender, Android.Text.TextChangedEventArgs e)
         {
-#if ANDROID
             if (sender is not AndroidX.AppCompat.Widget.AppCompatEditText entry)
             {
                 return;
@@ -102,7 +102,7 @@ namespace SOLNERIO
             {
                 entry.SetSelection(entry.Text.Length);
             }
-#endif
         }
+#endif
     }
 }

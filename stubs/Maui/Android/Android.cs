@@ -146,11 +146,6 @@ namespace Android.App
     }
 }
 
-namespace Android.Text
-{
-    public class TextChangedEventArgs : EventArgs { }
-}
-
 namespace Android.Views
 {
     using Android.Content;
